@@ -1,0 +1,96 @@
+using ZenleRo.Models;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ZenleRo
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CompletedQoutations : ContentPage
+    {
+        List<Qoutation> lstQooutations = new List<Qoutation>();
+        List<QoutationsSummaryViewModel> ListViewQoutation = new List<QoutationsSummaryViewModel>();
+        public CompletedQoutations()
+        {
+            InitializeComponent();
+            GetCompletedQoutations();
+        }
+
+        
+        public string GetUser(string key)
+        {
+            var objects = Preferences.Get(key, "");
+            return objects;
+        }
+        private string GetUserID()
+        {
+
+            var json2 = GetUser("User");
+            var u = JsonConvert.DeserializeObject<UserReturnviewModel>(json2);
+            return u.Id;
+        }
+        private async void GetCompletedQoutations()
+        {
+            try
+            {
+                QoutationByStatusModel userVM = new QoutationByStatusModel()
+                {
+                    UserId = GetUserID(),
+                    QoutationStatus = QoutationStatus.Completed
+                };
+                var uri = new Uri("http://demo.repairdesk.example/api/app/GetQoutationsByStatus");
+                var client = new HttpClient();
+
+                HttpContent content = new StringContent(JsonConvert.SerializeObject(userVM), Encoding.UTF8, "application/json");
+                var response = await client.PostAsync(uri, content);
+
+                if (response.StatusCode == System.Net.HttpStatusCode.OK)
+                {
+                    var content2 = await response.Content.ReadAsStringAsync();
+                    ListViewQoutation = JsonConvert.DeserializeObject<List<QoutationsSummaryViewModel>>(content2);
+                    foreach (var q in ListViewQoutation)
+                    {
+                        lstQooutations.Add(q.Qoutation);
+                    }
+                    listView.ItemsSource = lstQooutations;
+                }
+                else
+                if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
+                {
+                    var content2 = await response.Content.ReadAsStringAsync();
+                    await DisplayAlert("Not Found...", $"There are no Accepted Qoutations", "OK");
+                }
+                else
+                    await DisplayAlert("Error...", $"{response.StatusCode}", "OK");
+
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Error...!", "" + ex.Message, "OK");
+            }
+        }
+        private async void IListView_ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+
+
+        }
+        private async void listView_ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            var item = listView.SelectedItem as Qoutation;
+
+            QoutationsSummaryViewModel t = ListViewQoutation.Where(viewModel => viewModel.Qoutation.Id == item.Id).FirstOrDefault();
+
+            await Navigation.PushAsync(new CompletedQoutationDetails(t));
+
+        }
+
+
+    }
+}

@@ -1,0 +1,91 @@
+using ZenleRo.Models;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ZenleRo
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class InProcessQoutations : ContentPage
+    {
+        List<Qoutation> lstQooutations = new List<Qoutation>();
+        List<QoutationsSummaryViewModel> ListViewQoutation = new List<QoutationsSummaryViewModel>();
+        public InProcessQoutations()
+        {
+            InitializeComponent();
+            this.GetInProcessQoutations();
+        }
+        public string GetUser(string key)
+        {
+            return Preferences.Get(key, "");
+        }
+        private string GetUserID()
+        {
+            var CurrentUser = JsonConvert.DeserializeObject<UserReturnviewModel>(GetUser("User"));
+            return CurrentUser.Id;
+        }
+        async void GetInProcessQoutations()
+        {
+            try
+            {
+                var Qoutation = new QoutationByStatusModel()
+                {
+                    UserId = GetUserID(),
+                    QoutationStatus = QoutationStatus.InProcess
+                };
+
+                Uri requestUri = new Uri(@"http://demo.service.example/api/app/GetQoutationsByStatus");
+
+                var client = new HttpClient();
+                HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(Qoutation), Encoding.UTF8, "application/json");
+                var response = await client.PostAsync(requestUri, httpContent);
+                if (response.StatusCode == System.Net.HttpStatusCode.OK)
+                {
+                    ListViewQoutation = JsonConvert.DeserializeObject<List<QoutationsSummaryViewModel>>(await response.Content.ReadAsStringAsync());
+                    foreach (var item in ListViewQoutation)
+                    {
+                        lstQooutations.Add(item.Qoutation);
+                    }
+                    listView.ItemsSource = lstQooutations;
+                }
+                else if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
+                {
+                    var Resp = await response.Content.ReadAsStringAsync();
+                    await DisplayAlert("Not Found...", "There are no Accepted Qoutations", "OK");
+                }
+                else
+                {
+                    await DisplayAlert("Error...", response.StatusCode.ToString(), "OK");
+                }
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Error...!", ex.Message, "OK");
+            }
+        }
+
+        async void IListView_ItemTapped(System.Object sender, Xamarin.Forms.ItemTappedEventArgs e)
+        {
+
+        }
+
+        void IListView_ItemTapped_1(System.Object sender, Xamarin.Forms.ItemTappedEventArgs e)
+        {
+
+        }
+
+        async void listView_ItemTapped(System.Object sender, Xamarin.Forms.ItemTappedEventArgs e)
+        {
+            var qoutation = listView.SelectedItem as Qoutation;
+            var selectedQoutationViewModel = ListViewQoutation.Where(viewModel => viewModel.Qoutation.Id == qoutation.Id).FirstOrDefault();
+
+            await Navigation.PushAsync(new InProcessQoutationDetails(selectedQoutationViewModel));
+        }
+    }
+}
