@@ -21,7 +21,7 @@ namespace ZenleRo
         {
             try
             {
-                Uri uri = new Uri("http://demo.caltaro.example/api/app/getAppIcons");
+                Uri uri = new Uri(App.BaseUrl + "/api/app/getAppIcons");
                 HttpClient client = new HttpClient();
                 HttpResponseMessage response = await client.GetAsync(uri);
                 // Any status other than 200 leaves the logo and tagline empty and shows no alert.

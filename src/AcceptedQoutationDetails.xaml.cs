@@ -57,7 +57,7 @@ namespace ZenleRo
                 { QoutationId = _Qoutation.Id,
                     QoutationStatus = Models.QoutationStatus.Rejected
                 };
-                Uri uri = new Uri("http://demo.servicedesk.example/api/app/ChangeQoutationStatus");
+                Uri uri = new Uri(App.BaseUrl + "/api/app/ChangeQoutationStatus");
 
                 HttpClient client = new HttpClient();
 

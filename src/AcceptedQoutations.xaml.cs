@@ -1,4 +1,3 @@
-using Android.Content;
 using ZenleRo.Models;
 using Newtonsoft.Json;
 using System;
@@ -46,7 +45,7 @@ namespace ZenleRo
                     QoutationStatus = QoutationStatus.Accepted
 
                 };
-                Uri uri = new Uri("http://demo.service-host.example/api/app/GetQoutationsByStatus");
+                Uri uri = new Uri(App.BaseUrl + "/api/app/GetQoutationsByStatus");
                 var httpClient = new HttpClient();
                 var content = new StringContent(JsonConvert.SerializeObject(qoutationByStatusModel), Encoding.UTF8, "application/json");
                 var response = await httpClient.PostAsync(uri, content);

@@ -1,4 +1,3 @@
-using Android.App;
 using ZenleRo.Models;
 using Newtonsoft.Json;
 using System;
@@ -56,7 +55,7 @@ namespace ZenleRo
             getRequestObj.UserId = GetUserID();
             getRequestObj.Status = RequestStatus.Accepted;
 
-            var URI = new Uri("http://demo.service.example/api/app/getRequestsByStatus");
+            var URI = new Uri(App.BaseUrl + "/api/app/getRequestsByStatus");
 
             HttpClient client = new HttpClient();
             HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(getRequestObj), Encoding.UTF8, "application/json");

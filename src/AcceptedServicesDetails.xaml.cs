@@ -59,7 +59,7 @@ namespace ZenleRo
                     UserId = GetUserID(),
                     RequestId = _Request.Id
                 };
-                var uri = new Uri("https://demo.repairdesk.example/api/app/GetRequestDetailsById");
+                var uri = new Uri(App.BaseUrl + "/api/app/GetRequestDetailsById");
                 var httpClient = new HttpClient();
                 var contentText = JsonConvert.SerializeObject(model);
 
@@ -99,7 +99,7 @@ namespace ZenleRo
                     RequestStatus = RequestStatus.Canceled,
                     RequestId = _Request.Id
                 };
-                var uri = new Uri("https://demo.repairdesk.example/api/app/ChangeRequestStatus");
+                var uri = new Uri(App.BaseUrl + "/api/app/ChangeRequestStatus");
                 var httpClient = new HttpClient();
                 var contentText = JsonConvert.SerializeObject(model);
                 var payLoad = new StringContent(contentText, Encoding.UTF8, "application/json");

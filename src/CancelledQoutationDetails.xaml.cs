@@ -63,7 +63,7 @@ namespace ZenleRo
                     QoutationStatus = QoutationStatus.Reqoutation,
                 };
 
-                Uri uri = new Uri("http://demo.servicedesk.example/api/app/ChangeQoutationStatus");
+                Uri uri = new Uri(App.BaseUrl + "/api/app/ChangeQoutationStatus");
                 var client = new HttpClient();
                 HttpContent contentPost = new StringContent(JsonConvert.SerializeObject(statusCahngeData), Encoding.UTF8, "application/json");
                 var responsePost = await client.PostAsync(uri, contentPost);

@@ -40,7 +40,7 @@ namespace ZenleRo
                     UserId = GetUserID(),
                     QoutationStatus = QoutationStatus.Rejected
                 };
-                var uri = new Uri("http://demo.service.example/api/app/GetQoutationsByStatus");
+                var uri = new Uri(App.BaseUrl + "/api/app/GetQoutationsByStatus");
                 var client = new HttpClient();
                 var json = JsonConvert.SerializeObject(qoutation);
                 HttpContent content = new StringContent(json, Encoding.UTF8, "application/json");

@@ -40,7 +40,7 @@ namespace ZenleRo
                 var request = new GetRequestViewModel { UserId = GetUserID(), Status = RequestStatus.Canceled };
 
 
-                var uri = new Uri("http://demo.homerepairs.example/api/app/getRequestsByStatus");
+                var uri = new Uri(App.BaseUrl + "/api/app/getRequestsByStatus");
 
                 HttpClient client = new HttpClient();
                 HttpContent contentPost = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");

@@ -45,7 +45,7 @@ namespace ZenleRo
                     UserId = GetUserID(),
                     RequestId = _Request.Id
                 };
-                Uri uri = new Uri("http://demo.homerepair.example/api/app/GetRequestDetailsById");
+                Uri uri = new Uri(App.BaseUrl + "/api/app/GetRequestDetailsById");
                 HttpClient client = new HttpClient();
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(details), Encoding.UTF8, "application/json");
                 var result = await client.PostAsync(uri, content);
@@ -79,7 +79,7 @@ namespace ZenleRo
                     RequestStatus = RequestStatus.Initiated,
                     RequestId = _Request.Id
                 };
-                Uri uri = new Uri("http://demo.homerepair.example/api/app/ChangeRequestStatus");
+                Uri uri = new Uri(App.BaseUrl + "/api/app/ChangeRequestStatus");
                 HttpClient client = new HttpClient();
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(_ChangeServiceStatus), Encoding.UTF8, "application/json");
                 var result = await client.PostAsync(uri, content);

@@ -67,7 +67,7 @@ namespace ZenleRo
                     QoutationStatus = QoutationStatus.Disputed
                 };
 
-                Uri uri = new Uri("http://demo.repairdesk.example/api/app/ChangeQoutationStatus");
+                Uri uri = new Uri(App.BaseUrl + "/api/app/ChangeQoutationStatus");
                 var httpClient = new HttpClient();
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(changeQoutationStatusModel), Encoding.UTF8, "application/json");
                 HttpResponseMessage _HttpResponseMessage = await httpClient.PostAsync(uri, content);

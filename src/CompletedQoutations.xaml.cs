@@ -45,7 +45,7 @@ namespace ZenleRo
                     UserId = GetUserID(),
                     QoutationStatus = QoutationStatus.Completed
                 };
-                var uri = new Uri("http://demo.repairdesk.example/api/app/GetQoutationsByStatus");
+                var uri = new Uri(App.BaseUrl + "/api/app/GetQoutationsByStatus");
                 var client = new HttpClient();
 
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(userVM), Encoding.UTF8, "application/json");

@@ -46,7 +46,7 @@ namespace ZenleRo
                     UserId = GetUserID(),
                     Status = RequestStatus.Completed
                 };
-                var uri = new Uri("http://demo.services.example/api/app/getRequestsByStatus");
+                var uri = new Uri(App.BaseUrl + "/api/app/getRequestsByStatus");
                 var httpClient = new HttpClient();
                 var body = new StringContent(JsonConvert.SerializeObject(getRequest), Encoding.UTF8, "application/json");
                 var res = await httpClient.PostAsync(uri, body);

@@ -55,7 +55,7 @@ namespace ZenleRo
                 {
                     UserId=GetUserID(),RequestId=_Request.Id
                 };
-                Uri uri = new Uri("http://demo.repairs.example/api/app/GetRequestDetailsById");
+                Uri uri = new Uri(App.BaseUrl + "/api/app/GetRequestDetailsById");
                 HttpClient client = new HttpClient();
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
                 var response = await client.PostAsync(uri, content);
@@ -93,7 +93,7 @@ namespace ZenleRo
                     RequestStatus = RequestStatus.Disputed,
                     RequestId = _Request.Id
                 };
-                Uri uri = new Uri("http://demo.repairs.example/api/app/ChangeRequestStatus");
+                Uri uri = new Uri(App.BaseUrl + "/api/app/ChangeRequestStatus");
                 HttpClient client = new HttpClient();
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/json");
                 var response = await client.PostAsync(uri, content);

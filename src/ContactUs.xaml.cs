@@ -66,7 +66,7 @@ namespace ZenleRo
                 contact.Phonenumber = user.Phonenumber;
                 contact.Message = txtMessage.Text;
 
-                var uri = new Uri("http://demo.example/api/app/Contact");
+                var uri = new Uri(App.BaseUrl + "/api/app/Contact");
                 var client = new HttpClient();
                 var content = new StringContent(JsonConvert.SerializeObject(contact), Encoding.UTF8, "application/json");
                 var resp = await client.PostAsync(uri, content);

@@ -1,5 +1,4 @@
 using ZenleRo.Models;
-using ZenleRo.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -12,7 +11,7 @@ namespace ZenleRo
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EStore : ContentPage
     {
-        List<Services> services = new List<Services>();
+        List<Models.Services> services = new List<Models.Services>();
 
         public EStore()
         {
@@ -25,7 +24,7 @@ namespace ZenleRo
         {
             try
             {
-                var url = new Uri("http://demo.servicestore.example/api/app/getservices");
+                var url = new Uri(App.BaseUrl + "/api/app/getservices");
                 HttpClient httpClient = new HttpClient();
                 HttpResponseMessage response = await httpClient.GetAsync(url);
                 // Only a 200 response fills the list; any other status leaves it empty without an
@@ -33,7 +32,7 @@ namespace ZenleRo
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     string result = await response.Content.ReadAsStringAsync();
-                    List<Services> services = JsonConvert.DeserializeObject<List<Services>>(result);
+                    List<Models.Services> services = JsonConvert.DeserializeObject<List<Models.Services>>(result);
 
                     // Assigning ItemsSource here replaces the servicesList binding set in XAML.
                     ServiceslistView.ItemsSource = services;
@@ -47,7 +46,7 @@ namespace ZenleRo
 
         private async void ServiceslistView_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            Services select = this.ServiceslistView.SelectedItem as Services;
+            Models.Services select = this.ServiceslistView.SelectedItem as Models.Services;
             await Navigation.PushAsync(new Products(select));
         }
         private async void btnWholeStore_Clicked(object sender, EventArgs e)

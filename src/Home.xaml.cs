@@ -15,7 +15,7 @@ namespace ZenleRo
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Home : ContentPage
     {
-        private List<Services> services = new List<Services>();
+        private List<Models.Services> services = new List<Models.Services>();
         public Home()
         {
             InitializeComponent();
@@ -36,13 +36,13 @@ namespace ZenleRo
                 activity.IsEnabled = true;
                 activity.IsVisible = true;
                 activity.IsRunning = true;
-                var uri = new Uri("http://demo.caltaro.example/api/app/getservices"); //get services
+                var uri = new Uri(App.BaseUrl + "/api/app/getservices"); //get services
                 var client = new HttpClient();
                 var response = await client.GetAsync(uri);
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     var content = await response.Content.ReadAsStringAsync();
-                    var subCategoryIds = JsonConvert.DeserializeObject<List<Services>>(content);
+                    var subCategoryIds = JsonConvert.DeserializeObject<List<Models.Services>>(content);
                     // Replaces the ItemsSource binding from the XAML with the fetched list.
                     listView.ItemsSource = subCategoryIds;
 
@@ -54,7 +54,7 @@ namespace ZenleRo
 
             catch (Exception)
             {
-                var answer = await DisplayAlert("Server Error", "Check your internet connection.", "OK");
+                await DisplayAlert("Server Error", "Check your internet connection.", "OK");
                 activity.IsEnabled = false;
                 activity.IsVisible = false;
                 activity.IsRunning = false;
@@ -64,7 +64,7 @@ namespace ZenleRo
 
         private async void listView_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            Services services = listView.SelectedItem as Services;
+            Models.Services services = listView.SelectedItem as Models.Services;
             await Navigation.PushAsync(new NewService(services));
         }
 

@@ -64,7 +64,7 @@ namespace ZenleRo
                     QoutationId = _Qoutation.Id,
                     QoutationStatus = QoutationStatus.Completed
                 };
-                var uri = new Uri("http://demo.repairs.example/api/app/ChangeQoutationStatus");
+                var uri = new Uri(App.BaseUrl + "/api/app/ChangeQoutationStatus");
                 HttpClient httpClient = new HttpClient();
                 var content = new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/json");
                 HttpResponseMessage response = await httpClient.PostAsync(uri, content);
@@ -101,7 +101,7 @@ namespace ZenleRo
                     QoutationId = _Qoutation.Id,
                     QoutationStatus = QoutationStatus.Disputed
                 };
-                var uri = new Uri("http://demo.repairs.example/api/app/ChangeQoutationStatus");
+                var uri = new Uri(App.BaseUrl + "/api/app/ChangeQoutationStatus");
                 HttpClient httpClient = new HttpClient();
                 var content = new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/json");
                 HttpResponseMessage response = await httpClient.PostAsync(uri, content);

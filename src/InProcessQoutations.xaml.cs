@@ -40,7 +40,7 @@ namespace ZenleRo
                     QoutationStatus = QoutationStatus.InProcess
                 };
 
-                Uri requestUri = new Uri(@"http://demo.service.example/api/app/GetQoutationsByStatus");
+                Uri requestUri = new Uri(App.BaseUrl + @"/api/app/GetQoutationsByStatus");
 
                 var client = new HttpClient();
                 HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(Qoutation), Encoding.UTF8, "application/json");

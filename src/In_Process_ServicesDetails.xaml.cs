@@ -53,7 +53,7 @@ namespace ZenleRo
 			try
 			{
 				GetRequestDetailsViewModel GetRequestModel = new GetRequestDetailsViewModel { UserId = GetUserID(), RequestId = _Request.Id };
-				Uri APIBaseUrl = new Uri("http://demo.repairs.example/api/app/GetRequestDetailsById");
+				Uri APIBaseUrl = new Uri(App.BaseUrl + "/api/app/GetRequestDetailsById");
 				HttpClient client = new HttpClient();
 				HttpContent content = new StringContent(JsonConvert.SerializeObject(GetRequestModel), Encoding.UTF8, "application/json");
 
@@ -94,7 +94,7 @@ namespace ZenleRo
 			try
 			{
 				ChangeServiceStatus changeRequestStatus = new ChangeServiceStatus { RequestStatus = RequestStatus.Disputed, RequestId = _Request.Id };
-				Uri APIBaseUrl = new Uri("http://demo.repairs.example/api/app/ChangeRequestStatus");
+				Uri APIBaseUrl = new Uri(App.BaseUrl + "/api/app/ChangeRequestStatus");
 				HttpClient client = new HttpClient();
 				HttpContent content = new StringContent(JsonConvert.SerializeObject(changeRequestStatus), Encoding.UTF8, "application/json");
 

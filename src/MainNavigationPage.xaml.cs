@@ -107,7 +107,7 @@ namespace ZenleRo
         {
             try
             {
-                Uri uri = new Uri("http://demo.caltaro.example/api/app/getAppIcons");
+                Uri uri = new Uri(App.BaseUrl + "/api/app/getAppIcons");
                 HttpClient client = new HttpClient();
                 HttpResponseMessage response = await client.GetAsync(uri);
                 // Any other status leaves the header empty and shows no alert.

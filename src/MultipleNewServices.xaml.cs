@@ -14,8 +14,8 @@ namespace ZenleRo
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MultipleNewServices : ContentPage
     {
-        private List<Services> servicesList = new List<Services>();
-        private List<Services> PickedservicesList = new List<Services>();
+        private List<Models.Services> servicesList = new List<Models.Services>();
+        private List<Models.Services> PickedservicesList = new List<Models.Services>();
         UserReturnviewModel user = new UserReturnviewModel();
         private double Lat, Long;
         public MultipleNewServices()
@@ -65,7 +65,7 @@ namespace ZenleRo
 
             try
             {
-                Uri ur = new Uri("http://demo.homeservices.example/api/app/getservices");
+                Uri ur = new Uri(App.BaseUrl + "/api/app/getservices");
                 HttpClient client = new HttpClient();
                 HttpResponseMessage response = await client.GetAsync(ur);
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
@@ -73,7 +73,7 @@ namespace ZenleRo
 
 
                     var results = await response.Content.ReadAsStringAsync();
-                    var myApiResp = JsonConvert.DeserializeObject<List<Services>>(results);
+                    var myApiResp = JsonConvert.DeserializeObject<List<Models.Services>>(results);
                     servicesList = myApiResp;
                     foreach (var serv in servicesList)
                     {
@@ -92,7 +92,7 @@ namespace ZenleRo
         }
         private void btnRemove_Clicked_1(object sender, EventArgs e)
         {
-            var button = (sender as Button).CommandParameter as Services;
+            var button = (sender as Button).CommandParameter as Models.Services;
             PickedservicesList.Remove(button);
             ServiceslistView.ItemsSource = null;
             ServiceslistView.ItemsSource = PickedservicesList;
@@ -108,7 +108,7 @@ namespace ZenleRo
                 TimeSpan t = RequestedTime.Time;
                 DateTime d = RequestedDate.Date + t;
                 var apiReuestModel = new RequestViewModel();
-                apiReuestModel.Services = new List<Services>();
+                apiReuestModel.Services = new List<Models.Services>();
                 var generateRequest = new Request
                 {
                     Title = "Multiple Services",
@@ -125,7 +125,7 @@ namespace ZenleRo
                 apiReuestModel.Request = generateRequest;
                 apiReuestModel.Services = PickedservicesList;
 
-                Uri ur = new Uri("http://demo.homeservices.example/api/app/generaterequest");
+                Uri ur = new Uri(App.BaseUrl + "/api/app/generaterequest");
                 HttpClient client = new HttpClient();
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(apiReuestModel), Encoding.UTF8, "application/json");
                 HttpResponseMessage response = await client.PostAsync(ur, content);

@@ -35,7 +35,7 @@ namespace ZenleRo
         {
             try
             {
-                string URL = "http://shop.example/api/app/GetPurchaseDetails?UserId=" + GetUserID().ToString();
+                string URL = App.BaseUrl + "/api/app/GetPurchaseDetails?UserId=" + GetUserID().ToString();
                 Uri uri = new Uri(URL);
 
                 HttpClient newClient = new HttpClient();

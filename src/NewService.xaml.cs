@@ -7,7 +7,6 @@ using Xamarin.Essentials;
 using Newtonsoft.Json;
 using System.Net;
 using ZenleRo.Models;
-using ZenleRo.Services;
 
 namespace ZenleRo
 {
@@ -73,7 +72,7 @@ namespace ZenleRo
                 _request.Services.Add(_ser);
 
                 
-                var uri = new Uri("http://demo.example/api/app/generaterequest");
+                var uri = new Uri(App.BaseUrl + "/api/app/generaterequest");
 
                 var client = new System.Net.Http.HttpClient();
                 var content = new System.Net.Http.StringContent(JsonConvert.SerializeObject(_request), System.Text.Encoding.UTF8, "application/json");

@@ -45,7 +45,7 @@ namespace ZenleRo
 
                     var client = new HttpClient();
 
-                    Uri RestUrl = new Uri("http://demo.caltaro.example/api/users/RegisterUserFirstStep");
+                    Uri RestUrl = new Uri(App.BaseUrl + "/api/users/RegisterUserFirstStep");
 
                     var mydata = new FirstRegisterViewModel()
                     {

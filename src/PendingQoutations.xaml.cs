@@ -40,7 +40,7 @@ namespace ZenleRo
                 var qoutationByStatusModel = new QoutationByStatusModel();
                 qoutationByStatusModel.UserId = GetUserID();
                 qoutationByStatusModel.QoutationStatus = QoutationStatus.Pending;
-                Uri uri = new Uri("http://demo.service.example/api/app/GetQoutationsByStatus");
+                Uri uri = new Uri(App.BaseUrl + "/api/app/GetQoutationsByStatus");
                 HttpClient client = new HttpClient();
                 HttpContent contentPost = new StringContent(JsonConvert.SerializeObject(qoutationByStatusModel), Encoding.UTF8, "application/json");
                 var response = await client.PostAsync(uri, contentPost);

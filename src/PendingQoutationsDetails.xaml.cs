@@ -50,7 +50,7 @@ namespace ZenleRo {
                     QoutationStatus = Models.QoutationStatus.Accepted
                 };
 
-                Uri uri = new Uri("http://demo.repairs.example/api/app/ChangeQoutationStatus");
+                Uri uri = new Uri(App.BaseUrl + "/api/app/ChangeQoutationStatus");
                 HttpClient httpClient = new HttpClient();
                 HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(changeQoutationStatusModel), Encoding.UTF8, "application/json");
 
@@ -81,7 +81,7 @@ namespace ZenleRo {
                     QoutationStatus = QoutationStatus.Rejected
                 };
 
-                Uri uri = new Uri("http://demo.repairs.example/api/app/ChangeQoutationStatus");
+                Uri uri = new Uri(App.BaseUrl + "/api/app/ChangeQoutationStatus");
                 HttpClient httpClient = new HttpClient();
                 HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(changeQoutationStatusModel), Encoding.UTF8, "application/json");
 

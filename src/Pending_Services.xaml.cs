@@ -41,7 +41,7 @@ namespace ZenleRo
                     UserId = GetUserID(),
                     Status = RequestStatus.Pendding
                 };
-                var uri = new Uri("http://demo.example/api/app/getRequestsByStatus");
+                var uri = new Uri(App.BaseUrl + "/api/app/getRequestsByStatus");
                 var httpClient = new HttpClient();
                 var content = new StringContent(JsonConvert.SerializeObject(getInfo), Encoding.UTF8, "application/json");
                 var response = await httpClient.PostAsync(uri, content);

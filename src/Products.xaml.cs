@@ -12,11 +12,11 @@ namespace ZenleRo
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Products : ContentPage
     {
-        private Services services;
+        private Models.Services services;
         private Product CurrentProduct;
         List<Product> productList = new List<Product>();
         List<PurchasedProductModel> ProductCartList = new List<PurchasedProductModel>();
-        public Products(Services _service)
+        public Products(Models.Services _service)
         {
             InitializeComponent();
             services = _service;
@@ -38,7 +38,7 @@ namespace ZenleRo
                 // A null service passed to the constructor fails here and is reported through the
                 // catch below.
                 int Id = services.Id;
-                var uri = new Uri("http://demo.store.example/api/app/getproductsbyservice/?ServiceId=" + Id);
+                var uri = new Uri(App.BaseUrl + "/api/app/getproductsbyservice/?ServiceId=" + Id);
                 HttpClient httpClient = new HttpClient();
                 HttpResponseMessage httpResponseMessage = await httpClient.GetAsync(uri);
                 // Only 200 counts as success. A 404 shows the response body as the message, and
@@ -77,7 +77,7 @@ namespace ZenleRo
         {
             try
             {
-                var uri = new Uri("http://demo.store.example/api/app/getproducts");
+                var uri = new Uri(App.BaseUrl + "/api/app/getproducts");
                 HttpClient httpClient = new HttpClient();
                 HttpResponseMessage httpResponseMessage = await httpClient.GetAsync(uri);
                 if (httpResponseMessage.StatusCode == System.Net.HttpStatusCode.OK)

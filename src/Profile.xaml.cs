@@ -94,7 +94,7 @@ namespace ZenleRo
                 ReturnviewModel.Email = txtEmail.Text;
                 ReturnviewModel.Address = txtAddress.Text;
 
-                var url = new Uri("https://demo.repairdesk.example/api/users/RegisterUserSecondStep");
+                var url = new Uri(App.BaseUrl + "/api/users/RegisterUserSecondStep");
                 HttpClient client = new HttpClient();
                 HttpContent addToCart = new StringContent(JsonConvert.SerializeObject(ReturnviewModel), Encoding.UTF8, "application/json");
 
@@ -158,7 +158,7 @@ namespace ZenleRo
 
                                 // Both update branches post the whole model, so every property it
                                 // carries is sent, not just the four edited ones.
-                                var url = new Uri("https://demo.repairdesk.example/api/users/UpdateUserProfile");
+                                var url = new Uri(App.BaseUrl + "/api/users/UpdateUserProfile");
                                 HttpClient client = new HttpClient();
                                 HttpContent addToCart = new StringContent(JsonConvert.SerializeObject(ReturnviewModel), Encoding.UTF8, "application/json");
 
@@ -217,7 +217,7 @@ namespace ZenleRo
                             ReturnviewModel.Email = txtEmail.Text;
                             ReturnviewModel.Address = txtAddress.Text;
 
-                                var url = new Uri("https://demo.repairdesk.example/api/users/UpdateUserProfile");
+                                var url = new Uri(App.BaseUrl + "/api/users/UpdateUserProfile");
                                 HttpClient client = new HttpClient();
                                 HttpContent addToCart = new StringContent(JsonConvert.SerializeObject(ReturnviewModel), Encoding.UTF8, "application/json");
 

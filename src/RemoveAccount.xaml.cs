@@ -29,7 +29,7 @@ namespace ZenleRo
         {
             try
             {
-                string ApiUrl = "http://demo.app-backend.example/api/app/getAppIcons";
+                string ApiUrl = App.BaseUrl + "/api/app/getAppIcons";
                 HttpClient client = new HttpClient();
                 HttpResponseMessage response = await client.GetAsync(new Uri(ApiUrl));
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
@@ -59,7 +59,7 @@ namespace ZenleRo
                 UserReturnviewModel DeseillizedList = JsonConvert.DeserializeObject<UserReturnviewModel>(GetUser());
                 if (DeseillizedList.Phonenumber == txtPhoneNumber.Text)
                 {
-                    string ApiUrl = "http://demo.app-backend.example/api/users/RemoveAccount";
+                    string ApiUrl = App.BaseUrl + "/api/users/RemoveAccount";
                     HttpClient client = new HttpClient();
                     HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(DeseillizedList), System.Text.Encoding.UTF8, "application/json");
                     HttpResponseMessage response = await client.PostAsync(new Uri(ApiUrl),httpContent);

@@ -41,7 +41,7 @@ namespace ZenleRo
                     UserId = GetUserID(),
                     Status = RequestStatus.Initiated
                 };
-                var url = new Uri("http://demo.servicedesk.example/api/app/getRequestsByStatus");
+                var url = new Uri(App.BaseUrl + "/api/app/getRequestsByStatus");
                 var httpClient = new HttpClient();
                 var content = new StringContent(JsonConvert.SerializeObject(filterdatamodel), Encoding.UTF8, "application/json");
                 var response = await httpClient.PostAsync(url, content);

@@ -48,7 +48,7 @@ namespace ZenleRo
                     UserId = GetUserID(),
                     RequestId = _Request.Id,
                 };
-                var url = new Uri($"{"http://demo.servicedesk.example"}/api/app/GetRequestDetailsById");
+                var url = new Uri($"{App.BaseUrl}/api/app/GetRequestDetailsById");
                 var client = new HttpClient();
                 var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
                 var response = await client.PostAsync(url, content);
@@ -82,7 +82,7 @@ namespace ZenleRo
                     RequestStatus=RequestStatus.Accepted,
                     RequestId= _Request.Id,
                 };
-                var url = new Uri($"{"http://demo.servicedesk.example"}/api/app/ChangeRequestStatus");
+                var url = new Uri($"{App.BaseUrl}/api/app/ChangeRequestStatus");
                    var client = new HttpClient();
                 var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
                 var response = await client.PostAsync(url, content);
@@ -116,7 +116,7 @@ namespace ZenleRo
                     RequestStatus = RequestStatus.Canceled,
                     RequestId = _Request.Id,
                 };
-                var url = new Uri($"{"http://demo.servicedesk.example"}/api/app/ChangeRequestStatus");
+                var url = new Uri($"{App.BaseUrl}/api/app/ChangeRequestStatus");
                 var client = new HttpClient();
                 var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
                 var response = await client.PostAsync(url, content);

@@ -144,7 +144,7 @@ namespace ZenleRo
                     TotalAmount = Convert.ToInt32(lblTotalNetAmount.Text),
                     PurchasedItems = _ListProductModels
                 };
-                Uri uri = new Uri("http://demo.caltaro.example/api/app/CreatePurchase");
+                Uri uri = new Uri(App.BaseUrl + "/api/app/CreatePurchase");
                 HttpClient client = new HttpClient();
                 var values = JsonConvert.SerializeObject(CreatePurchase);
                 HttpContent content = new StringContent(values, Encoding.UTF8, "application/json");

@@ -1,0 +1,6 @@
+namespace ZenleRo.Models
+{
+   public class RequestDetailsViewModel
+    {
+    }
+}
