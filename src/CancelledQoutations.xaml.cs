@@ -57,7 +57,7 @@ namespace ZenleRo
                 else if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
                 {
                     var error = await response.Content.ReadAsStringAsync();
-                    await DisplayAlert("Not Found...", "There are no Accepted Qoutations", "OK");
+                    await DisplayAlert("Not Found...", "There are no Cancelled Qoutations", "OK");
                 }
                 else
                 {

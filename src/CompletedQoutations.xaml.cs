@@ -65,7 +65,7 @@ namespace ZenleRo
                 if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
                 {
                     var content2 = await response.Content.ReadAsStringAsync();
-                    await DisplayAlert("Not Found...", $"There are no Accepted Qoutations", "OK");
+                    await DisplayAlert("Not Found...", $"There are no Completed Qoutations", "OK");
                 }
                 else
                     await DisplayAlert("Error...", $"{response.StatusCode}", "OK");

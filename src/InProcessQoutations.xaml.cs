@@ -57,7 +57,7 @@ namespace ZenleRo
                 else if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
                 {
                     var Resp = await response.Content.ReadAsStringAsync();
-                    await DisplayAlert("Not Found...", "There are no Accepted Qoutations", "OK");
+                    await DisplayAlert("Not Found...", "There are no In-Process Qoutations", "OK");
                 }
                 else
                 {

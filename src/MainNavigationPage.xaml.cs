@@ -30,6 +30,18 @@ namespace ZenleRo
             });
             menu.Add(new MenuItems()
             {
+                OptionName = "Quotations",
+            });
+            menu.Add(new MenuItems()
+            {
+                OptionName = "E-Store",
+            });
+            menu.Add(new MenuItems()
+            {
+                OptionName = "My Purchases",
+            });
+            menu.Add(new MenuItems()
+            {
                 OptionName = "Profile",
             });
             menu.Add(new MenuItems()
@@ -80,6 +92,18 @@ namespace ZenleRo
                         break;
                     case "Services":
                         Navigation.PushAsync(new Services());
+                        IsPresented = false;
+                        break;
+                    case "Quotations":
+                        Navigation.PushAsync(new Qoutations());
+                        IsPresented = false;
+                        break;
+                    case "E-Store":
+                        Navigation.PushAsync(new EStore());
+                        IsPresented = false;
+                        break;
+                    case "My Purchases":
+                        Navigation.PushAsync(new MyPurchases());
                         IsPresented = false;
                         break;
                     case "Terms & Conditions":

@@ -76,11 +76,15 @@ namespace ZenleRo
             Preferences.Set(key, value);
         }
         /// <summary>
-        /// Both constructors route the button here, and it always takes the update path.
+        /// Both constructors route the button here: "Save" (a new user from sign-up) finishes the
+        /// registration, "Update" (the stored user) updates the profile.
         /// </summary>
         public void btnSavePrOfile_Clicked(object sender,EventArgs e)
         {
-            UpdateProfile();
+            if (btnSendMsg.Text == "Update")
+                UpdateProfile();
+            else
+                SaveProfile();
         }
         private async void SaveProfile()
         {

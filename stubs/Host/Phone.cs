@@ -51,15 +51,16 @@ namespace ZenleRo.Host
 
         public void Start()
         {
-            current = this;
-            SynchronizationContext.SetSynchronizationContext(mainThread);
             Device.PlatformServices = new ConsolePlatformServices(mainThread, () => Output);
             DependencyService.Register<ISystemResourcesProvider, ConsoleSystemResources>();
             if (api != null)
                 App.BaseUrl = api;
-            Guard(() => App = new App());
-            WaitIdle();
-            Show();
+            OnMainThread(() =>
+            {
+                Guard(() => App = new App());
+                WaitIdle();
+                Show();
+            });
         }
 
         /// <summary>Carries out one command, waits until the app is idle, then prints the screen.</summary>
@@ -67,16 +68,33 @@ namespace ZenleRo.Host
         {
             if (Closed)
                 return;
-            current = this;
-            SynchronizationContext.SetSynchronizationContext(mainThread);
             Output.WriteLine("> " + command);
-            bool known = true;
-            Guard(() => known = Execute(command.Trim()));
-            if (!known)
-                return;
-            WaitIdle();
-            if (!Closed)
-                Show();
+            OnMainThread(() =>
+            {
+                bool known = true;
+                Guard(() => known = Execute(command.Trim()));
+                if (!known)
+                    return;
+                WaitIdle();
+                if (!Closed)
+                    Show();
+            });
+        }
+
+        /// <summary>Runs the app's work with this phone's main thread queue as the current context.</summary>
+        void OnMainThread(Action action)
+        {
+            current = this;
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(mainThread);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
         }
 
         public void Show() => Output.Write(Screen());
