@@ -276,14 +276,10 @@ namespace ZenleRo.Host
                 case Label label:
                     string text = label.FormattedText?.ToString() ?? label.Text;
                     return string.IsNullOrEmpty(text) ? null : text;
-                case Entry entry:
-                    return $"{NameOf(entry, null) ?? entry.Placeholder}: [{(string.IsNullOrEmpty(entry.Text) ? entry.Placeholder : entry.Text)}]";
-                case Editor editor:
-                    return $"{NameOf(editor, null) ?? editor.Placeholder}: [{(string.IsNullOrEmpty(editor.Text) ? editor.Placeholder : editor.Text)}]";
-                case SearchBar search:
-                    return $"{NameOf(search, null) ?? search.Placeholder}: [{(string.IsNullOrEmpty(search.Text) ? search.Placeholder : search.Text)}]";
+                case InputView input:
+                    return $"{input.StyleId ?? input.Placeholder}: [{(string.IsNullOrEmpty(input.Text) ? input.Placeholder : input.Text)}]";
                 case Picker picker:
-                    return $"{NameOf(picker, picker.Title)}: {picker.Title} ({string.Join(" / ", picker.Items)}) [{picker.SelectedItem}]";
+                    return $"{picker.StyleId ?? picker.Title}: {picker.Title} ({string.Join(" / ", picker.Items)}) [{picker.SelectedItem}]";
                 case DatePicker date:
                     return $"{date.StyleId}: [{date.Date:yyyy-MM-dd}]";
                 case TimePicker time:
@@ -462,14 +458,8 @@ namespace ZenleRo.Host
             }
             switch (target)
             {
-                case Entry entry:
-                    entry.Text = value;
-                    return true;
-                case Editor editor:
-                    editor.Text = value;
-                    return true;
-                case SearchBar search:
-                    search.Text = value;
+                case InputView input:
+                    input.Text = value;
                     return true;
                 case Picker picker:
                     int index = picker.Items.IndexOf(value);
@@ -495,21 +485,10 @@ namespace ZenleRo.Host
         {
             if (element is InputView || element is Picker || element is DatePicker || element is TimePicker || element is CheckBox)
                 yield return element.StyleId;
-            switch (element)
-            {
-                case Entry entry:
-                    yield return entry.Placeholder;
-                    break;
-                case Editor editor:
-                    yield return editor.Placeholder;
-                    break;
-                case SearchBar search:
-                    yield return search.Placeholder;
-                    break;
-                case Picker picker:
-                    yield return picker.Title;
-                    break;
-            }
+            if (element is InputView input)
+                yield return input.Placeholder;
+            if (element is Picker picker)
+                yield return picker.Title;
         }
     }
 }

@@ -94,7 +94,7 @@ namespace ZenleRo.Server
                 var user = FindUser(model.Id);
                 if (user == null)
                     return Message(400, "No such user.");
-                if (string.IsNullOrEmpty(model.FirstName) || string.IsNullOrEmpty(model.LastName) || string.IsNullOrEmpty(model.Address))
+                if (MissesProfileFields(model))
                     return Message(400, "First name, last name and address are required.");
                 SaveProfile(user, model);
                 return Results.Json(user, statusCode: 201);
@@ -105,7 +105,7 @@ namespace ZenleRo.Server
                 var user = FindUser(model.Id);
                 if (user == null)
                     return Message(404, "No such user.");
-                if (string.IsNullOrEmpty(model.FirstName) || string.IsNullOrEmpty(model.LastName) || string.IsNullOrEmpty(model.Address))
+                if (MissesProfileFields(model))
                     return Message(400, "First name, last name and address are required.");
                 SaveProfile(user, model);
                 return Results.Json(user);
@@ -280,6 +280,9 @@ namespace ZenleRo.Server
                 return purchases.Count == 0 ? Message(404, "You have no purchases yet.") : Results.Json(purchases);
             }));
         }
+
+        static bool MissesProfileFields(UserReturnviewModel model) =>
+            string.IsNullOrEmpty(model.FirstName) || string.IsNullOrEmpty(model.LastName) || string.IsNullOrEmpty(model.Address);
 
         static void SaveProfile(StoredUser user, UserReturnviewModel model)
         {
