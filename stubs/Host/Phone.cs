@@ -100,22 +100,7 @@ namespace ZenleRo.Host
         public void Show() => Output.Write(Screen());
 
         /// <summary>The page the user sees: the top of the app's navigation, through menu pages.</summary>
-        public Page TopPage
-        {
-            get
-            {
-                Page page = App.MainPage;
-                while (true)
-                {
-                    if (page is NavigationPage navigation)
-                        page = navigation.CurrentPage;
-                    else if (page is FlyoutPage flyout)
-                        page = flyout.Detail;
-                    else
-                        return page;
-                }
-            }
-        }
+        public Page TopPage => VisiblePages().Last();
 
         void Guard(Action action)
         {
@@ -230,7 +215,7 @@ namespace ZenleRo.Host
                 foreach (ToolbarItem item in page.ToolbarItems)
                     screen.AppendLine("<" + NameOf(item, item.Text) + ">");
                 if (page is ContentPage content)
-                    Describe(content.Content, screen, "");
+                    Describe(content.Content, screen);
             }
             foreach (AlertArguments alert in openAlerts)
                 screen.AppendLine($"ALERT {alert.Title}: {alert.Message} [{alert.Accept}/{alert.Cancel}] (yes/no)");
@@ -241,31 +226,20 @@ namespace ZenleRo.Host
 
         static IEnumerable<Element> Children(Element element) => ((IElementController)element).LogicalChildren;
 
-        static void Describe(Element element, StringBuilder screen, string indent)
+        static void Describe(Element root, StringBuilder screen)
         {
-            if (element == null || element is VisualElement visual && !visual.IsVisible)
-                return;
-            string line = Describe(element);
-            if (line != null)
-                screen.AppendLine(indent + line);
-            if (element is ListView list)
+            foreach (Element element in Visible(root))
             {
-                var rows = RowCells(list);
-                for (int i = 0; i < rows.Count; i++)
+                string line = Describe(element);
+                if (line != null)
+                    screen.AppendLine(line);
+                if (element is ListView list)
                 {
-                    var row = new List<string>();
-                    foreach (Element part in Visible(rows[i]))
-                    {
-                        string text = Describe(part);
-                        if (text != null && !(part is ListView))
-                            row.Add(text);
-                    }
-                    screen.AppendLine(indent + "  " + (i + 1) + ". " + string.Join(" | ", row));
+                    var rows = RowCells(list);
+                    for (int i = 0; i < rows.Count; i++)
+                        screen.AppendLine($"  {i + 1}. " + string.Join(" | ", Visible(rows[i]).Where(part => !(part is ListView)).Select(Describe).Where(text => text != null)));
                 }
-                return;
             }
-            foreach (Element child in Children(element))
-                Describe(child, screen, indent);
         }
 
         /// <summary>One line for an element the user can read or use, or null.</summary>
@@ -311,17 +285,12 @@ namespace ZenleRo.Host
         /// <summary>The visible elements under an element, a cell or a page, in order.</summary>
         static IEnumerable<Element> Visible(Element element)
         {
-            if (element is VisualElement visual && !visual.IsVisible)
+            if (element == null || element is VisualElement visual && !visual.IsVisible)
                 yield break;
             if (element is ViewCell cell)
             {
                 foreach (Element inner in Visible(cell.View))
                     yield return inner;
-                yield break;
-            }
-            if (element is TextCell textCell)
-            {
-                yield return new Label { Text = textCell.Text };
                 yield break;
             }
             yield return element;
