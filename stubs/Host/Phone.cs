@@ -16,6 +16,9 @@ namespace ZenleRo.Host
     public class Phone
     {
         static readonly object alertSubscriber = new object();
+
+        /// <summary>How long to wait for the app to become idle before giving up.</summary>
+        static readonly TimeSpan IdleTimeout = TimeSpan.FromSeconds(30);
         static Phone current;
 
         static Phone()
@@ -46,8 +49,6 @@ namespace ZenleRo.Host
 
         public bool Crashed { get; private set; }
 
-        /// <summary>How long to wait for the app to become idle before giving up.</summary>
-        public TimeSpan IdleTimeout { get; set; } = TimeSpan.FromSeconds(30);
 
         public void Start()
         {

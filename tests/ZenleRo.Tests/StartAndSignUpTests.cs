@@ -53,8 +53,8 @@ namespace ZenleRo.Tests
             {
                 string code = RequestCode(session, "03005556666");
                 Assert.Matches("^[0-9]{6}$", code);
-                string shown = session.Do(TypeCode(code));
-                shown = session.Do("tap Verify");
+                session.Do(TypeCode(code));
+                string shown = session.Do("tap Verify");
                 Assert.Contains("ALERT Welcome to Caltaro", shown);
                 Assert.IsType<Profile>(session.Top);
 
