@@ -30,8 +30,10 @@ namespace ZenleRo.Tests
                 string shown = session.Do(QuotationsRow, "tap " + tile);
                 Assert.Contains("Quote 9", shown);
                 Assert.DoesNotContain("Quote 10", shown);
+                string list = session.Top.Title;
                 shown = session.Do("tap listView 1");
                 Assert.IsType(detailPage, session.Top);
+                Assert.Equal(list.Replace("Qoutations", "Qoutation Details"), session.Top.Title);
                 Assert.Contains("Leak problem", shown);
                 Assert.Contains("Name: | Quoted part 9 | Quantity: | 2", shown);
                 Assert.Contains(alert, session.Do("tap " + action));

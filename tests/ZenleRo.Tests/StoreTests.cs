@@ -79,7 +79,7 @@ namespace ZenleRo.Tests
             using (var session = new Session(data, TestData.Ann()))
             {
                 string shown = session.Do("tap navigationList 5");
-                Assert.Contains("1000", shown);
+                Assert.Contains("Total Amount: | 1250", shown);
                 shown = session.Do("tap listView 1");
                 Assert.IsType<MyPurchaseDetails>(session.Top);
                 Assert.Equal(("1000", "250", "1250", "Pending"), (Text(session, "lblPurchaseAmount"), Text(session, "lblShippingCharges"), Text(session, "lblTotalAmount"), Text(session, "lblPurchaseStatus")));
