@@ -22,8 +22,8 @@ namespace ZenleRo
             try
             {
                 Uri uri = new Uri(App.BaseUrl + "/api/app/getAppIcons");
-                HttpClient client = new HttpClient();
-                HttpResponseMessage response = await client.GetAsync(uri);
+                using HttpClient client = new HttpClient();
+                using HttpResponseMessage response = await client.GetAsync(uri);
                 // Any status other than 200 leaves the logo and tagline empty and shows no alert.
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {

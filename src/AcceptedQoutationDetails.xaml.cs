@@ -59,10 +59,10 @@ namespace ZenleRo
                 };
                 Uri uri = new Uri(App.BaseUrl + "/api/app/ChangeQoutationStatus");
 
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
 
                 var content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(changeQoutationStatusModel), Encoding.UTF8, "application/json");
-                HttpResponseMessage response = await client.PostAsync(uri, content);
+                using HttpResponseMessage response = await client.PostAsync(uri, content);
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     var result = await response.Content.ReadAsStringAsync();

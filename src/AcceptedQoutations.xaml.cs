@@ -46,9 +46,9 @@ namespace ZenleRo
 
                 };
                 Uri uri = new Uri(App.BaseUrl + "/api/app/GetQoutationsByStatus");
-                var httpClient = new HttpClient();
+                using var httpClient = new HttpClient();
                 var content = new StringContent(JsonConvert.SerializeObject(qoutationByStatusModel), Encoding.UTF8, "application/json");
-                var response = await httpClient.PostAsync(uri, content);
+                using var response = await httpClient.PostAsync(uri, content);
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     var result = await response.Content.ReadAsStringAsync();

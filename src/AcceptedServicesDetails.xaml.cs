@@ -60,11 +60,11 @@ namespace ZenleRo
                     RequestId = _Request.Id
                 };
                 var uri = new Uri(App.BaseUrl + "/api/app/GetRequestDetailsById");
-                var httpClient = new HttpClient();
+                using var httpClient = new HttpClient();
                 var contentText = JsonConvert.SerializeObject(model);
 
                 var payLoad = new StringContent(contentText, Encoding.UTF8, "application/json");
-                var httpResponseMessage = await httpClient.PostAsync(uri, payLoad);
+                using var httpResponseMessage = await httpClient.PostAsync(uri, payLoad);
                 // Only 302 Found is treated as success and fills the list; 404 shows the
                 // placeholder, and any other status, including 200, shows the error alert.
                 if (httpResponseMessage.StatusCode == HttpStatusCode.Found)
@@ -100,10 +100,10 @@ namespace ZenleRo
                     RequestId = _Request.Id
                 };
                 var uri = new Uri(App.BaseUrl + "/api/app/ChangeRequestStatus");
-                var httpClient = new HttpClient();
+                using var httpClient = new HttpClient();
                 var contentText = JsonConvert.SerializeObject(model);
                 var payLoad = new StringContent(contentText, Encoding.UTF8, "application/json");
-                var httpResponseMessage = await httpClient.PostAsync(uri, payLoad);
+                using var httpResponseMessage = await httpClient.PostAsync(uri, payLoad);
                 if (httpResponseMessage.StatusCode == HttpStatusCode.OK)
                 {
                     var result = await httpResponseMessage.Content.ReadAsStringAsync();

@@ -8,7 +8,7 @@ namespace ZenleRo
         /// <summary>
         /// Scheme and host of the backend; every call adds its own path to it.
         /// </summary>
-        public static string BaseUrl = "http://demo.caltaro.example";
+        public static string BaseUrl = "https://demo.caltaro.example";
 
         public App()
         {

@@ -64,9 +64,9 @@ namespace ZenleRo
                 };
 
                 Uri uri = new Uri(App.BaseUrl + "/api/app/ChangeQoutationStatus");
-                var client = new HttpClient();
+                using var client = new HttpClient();
                 HttpContent contentPost = new StringContent(JsonConvert.SerializeObject(statusCahngeData), Encoding.UTF8, "application/json");
-                var responsePost = await client.PostAsync(uri, contentPost);
+                using var responsePost = await client.PostAsync(uri, contentPost);
                 // Only 200 counts as success. Any other status, including other 2xx codes, is
                 // reported as an error.
                 if (responsePost.StatusCode == HttpStatusCode.OK)

@@ -41,10 +41,10 @@ namespace ZenleRo
                     QoutationStatus = QoutationStatus.Rejected
                 };
                 var uri = new Uri(App.BaseUrl + "/api/app/GetQoutationsByStatus");
-                var client = new HttpClient();
+                using var client = new HttpClient();
                 var json = JsonConvert.SerializeObject(qoutation);
                 HttpContent content = new StringContent(json, Encoding.UTF8, "application/json");
-                var response = await client.PostAsync(uri, content);
+                using var response = await client.PostAsync(uri, content);
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     ListViewQoutation = JsonConvert.DeserializeObject<List<QoutationsSummaryViewModel>>(await response.Content.ReadAsStringAsync());

@@ -42,9 +42,9 @@ namespace ZenleRo
 
                 var uri = new Uri(App.BaseUrl + "/api/app/getRequestsByStatus");
 
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 HttpContent contentPost = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
-                var response = await client.PostAsync(uri, contentPost);
+                using var response = await client.PostAsync(uri, contentPost);
                 if (response.StatusCode == HttpStatusCode.Found)
                 {
                     lisrecords = JsonConvert.DeserializeObject<List<RequestModel>>(await response.Content.ReadAsStringAsync());

@@ -46,9 +46,9 @@ namespace ZenleRo
                     RequestId = _Request.Id
                 };
                 Uri uri = new Uri(App.BaseUrl + "/api/app/GetRequestDetailsById");
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(details), Encoding.UTF8, "application/json");
-                var result = await client.PostAsync(uri, content);
+                using var result = await client.PostAsync(uri, content);
                 if (result.StatusCode == System.Net.HttpStatusCode.Found)
                 {
 
@@ -80,9 +80,9 @@ namespace ZenleRo
                     RequestId = _Request.Id
                 };
                 Uri uri = new Uri(App.BaseUrl + "/api/app/ChangeRequestStatus");
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(_ChangeServiceStatus), Encoding.UTF8, "application/json");
-                var result = await client.PostAsync(uri, content);
+                using var result = await client.PostAsync(uri, content);
                 if (result.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     string response = await result.Content.ReadAsStringAsync();

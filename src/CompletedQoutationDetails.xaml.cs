@@ -68,9 +68,9 @@ namespace ZenleRo
                 };
 
                 Uri uri = new Uri(App.BaseUrl + "/api/app/ChangeQoutationStatus");
-                var httpClient = new HttpClient();
+                using var httpClient = new HttpClient();
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(changeQoutationStatusModel), Encoding.UTF8, "application/json");
-                HttpResponseMessage _HttpResponseMessage = await httpClient.PostAsync(uri, content);
+                using HttpResponseMessage _HttpResponseMessage = await httpClient.PostAsync(uri, content);
 
                 // Only 200 counts as success. A 404 shows the response body, and any other status
                 // shows just its name.

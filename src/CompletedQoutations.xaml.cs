@@ -46,10 +46,10 @@ namespace ZenleRo
                     QoutationStatus = QoutationStatus.Completed
                 };
                 var uri = new Uri(App.BaseUrl + "/api/app/GetQoutationsByStatus");
-                var client = new HttpClient();
+                using var client = new HttpClient();
 
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(userVM), Encoding.UTF8, "application/json");
-                var response = await client.PostAsync(uri, content);
+                using var response = await client.PostAsync(uri, content);
 
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {

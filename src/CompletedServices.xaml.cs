@@ -47,9 +47,9 @@ namespace ZenleRo
                     Status = RequestStatus.Completed
                 };
                 var uri = new Uri(App.BaseUrl + "/api/app/getRequestsByStatus");
-                var httpClient = new HttpClient();
+                using var httpClient = new HttpClient();
                 var body = new StringContent(JsonConvert.SerializeObject(getRequest), Encoding.UTF8, "application/json");
-                var res = await httpClient.PostAsync(uri, body);
+                using var res = await httpClient.PostAsync(uri, body);
                 if (res.StatusCode == System.Net.HttpStatusCode.Found)
                 {
                     var jsonData = await res.Content.ReadAsStringAsync();

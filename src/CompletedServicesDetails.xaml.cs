@@ -56,9 +56,9 @@ namespace ZenleRo
                     UserId=GetUserID(),RequestId=_Request.Id
                 };
                 Uri uri = new Uri(App.BaseUrl + "/api/app/GetRequestDetailsById");
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
-                var response = await client.PostAsync(uri, content);
+                using var response = await client.PostAsync(uri, content);
                 if (response.StatusCode == HttpStatusCode.Found)
                 {
                     List<DetailsViewModel> list = JsonConvert.DeserializeObject<List<DetailsViewModel>>(await response.Content.ReadAsStringAsync());
@@ -94,9 +94,9 @@ namespace ZenleRo
                     RequestId = _Request.Id
                 };
                 Uri uri = new Uri(App.BaseUrl + "/api/app/ChangeRequestStatus");
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/json");
-                var response = await client.PostAsync(uri, content);
+                using var response = await client.PostAsync(uri, content);
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     string message = await response.Content.ReadAsStringAsync();

@@ -39,7 +39,7 @@ namespace ZenleRo
             {
                 var check = GetUser("User");
 
-                user = JsonConvert.DeserializeObject<UserReturnviewModel>(check);
+                user = JsonConvert.DeserializeObject<UserReturnviewModel>(check) ?? user;
                 txtName.Text = user.FirstName;
                 txtEmail.Text = user.Email;
             }
@@ -67,12 +67,12 @@ namespace ZenleRo
                 contact.Message = txtMessage.Text;
 
                 var uri = new Uri(App.BaseUrl + "/api/app/Contact");
-                var client = new HttpClient();
+                using var client = new HttpClient();
                 var content = new StringContent(JsonConvert.SerializeObject(contact), Encoding.UTF8, "application/json");
-                var resp = await client.PostAsync(uri, content);
+                using var resp = await client.PostAsync(uri, content);
 
 
-                // Only 200 and 400 responses hide the spinner and show an alert.
+                // 200 and 400 have their own alerts; any other status shows its name.
                 if (resp.StatusCode == HttpStatusCode.OK)
                 {
                     activity.IsEnabled = false;
@@ -92,6 +92,13 @@ namespace ZenleRo
                     var ab = await resp.Content.ReadAsStringAsync();
                     await DisplayAlert("Error...", "All feilds are required.", "OK");
 
+                }
+                else
+                {
+                    activity.IsEnabled = false;
+                    activity.IsVisible = false;
+                    activity.IsRunning = false;
+                    await DisplayAlert("Error...", resp.StatusCode.ToString(), "OK");
                 }
 
             }

@@ -25,8 +25,8 @@ namespace ZenleRo
             try
             {
                 var url = new Uri(App.BaseUrl + "/api/app/getservices");
-                HttpClient httpClient = new HttpClient();
-                HttpResponseMessage response = await httpClient.GetAsync(url);
+                using HttpClient httpClient = new HttpClient();
+                using HttpResponseMessage response = await httpClient.GetAsync(url);
                 // Only a 200 response fills the list; any other status leaves it empty without an
                 // alert.
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)

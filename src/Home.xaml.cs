@@ -26,8 +26,8 @@ namespace ZenleRo
 
 
         /// <summary>
-        /// Shows the spinner while fetching, then fills the list. Network or parse failures show an
-        /// alert and hide the spinner.
+        /// Shows the spinner while fetching, then fills the list. Network or parse failures, and any
+        /// status but 200, show an alert and hide the spinner.
         /// </summary>
         private async void SetServicesData()
         {
@@ -37,8 +37,8 @@ namespace ZenleRo
                 activity.IsVisible = true;
                 activity.IsRunning = true;
                 var uri = new Uri(App.BaseUrl + "/api/app/getservices"); //get services
-                var client = new HttpClient();
-                var response = await client.GetAsync(uri);
+                using var client = new HttpClient();
+                using var response = await client.GetAsync(uri);
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -46,6 +46,13 @@ namespace ZenleRo
                     // Replaces the ItemsSource binding from the XAML with the fetched list.
                     listView.ItemsSource = subCategoryIds;
 
+                    activity.IsEnabled = false;
+                    activity.IsVisible = false;
+                    activity.IsRunning = false;
+                }
+                else
+                {
+                    await DisplayAlert("Error...", response.StatusCode.ToString(), "OK");
                     activity.IsEnabled = false;
                     activity.IsVisible = false;
                     activity.IsRunning = false;

@@ -65,9 +65,9 @@ namespace ZenleRo
                     QoutationStatus = QoutationStatus.Completed
                 };
                 var uri = new Uri(App.BaseUrl + "/api/app/ChangeQoutationStatus");
-                HttpClient httpClient = new HttpClient();
+                using HttpClient httpClient = new HttpClient();
                 var content = new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/json");
-                HttpResponseMessage response = await httpClient.PostAsync(uri, content);
+                using HttpResponseMessage response = await httpClient.PostAsync(uri, content);
                 // Only 200 counts as success. Any other code, 204 included, falls to the last
                 // branch and shows just the status name.
                 if (response.StatusCode == HttpStatusCode.OK)
@@ -102,9 +102,9 @@ namespace ZenleRo
                     QoutationStatus = QoutationStatus.Disputed
                 };
                 var uri = new Uri(App.BaseUrl + "/api/app/ChangeQoutationStatus");
-                HttpClient httpClient = new HttpClient();
+                using HttpClient httpClient = new HttpClient();
                 var content = new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/json");
-                HttpResponseMessage response = await httpClient.PostAsync(uri, content);
+                using HttpResponseMessage response = await httpClient.PostAsync(uri, content);
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     string result = await response.Content.ReadAsStringAsync();

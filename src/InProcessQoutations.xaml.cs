@@ -42,9 +42,9 @@ namespace ZenleRo
 
                 Uri requestUri = new Uri(App.BaseUrl + @"/api/app/GetQoutationsByStatus");
 
-                var client = new HttpClient();
+                using var client = new HttpClient();
                 HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(Qoutation), Encoding.UTF8, "application/json");
-                var response = await client.PostAsync(requestUri, httpContent);
+                using var response = await client.PostAsync(requestUri, httpContent);
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     ListViewQoutation = JsonConvert.DeserializeObject<List<QoutationsSummaryViewModel>>(await response.Content.ReadAsStringAsync());

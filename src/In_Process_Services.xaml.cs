@@ -57,9 +57,9 @@ namespace ZenleRo
 
             var URI = new Uri(App.BaseUrl + "/api/app/getRequestsByStatus");
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(getRequestObj), Encoding.UTF8, "application/json");
-            HttpResponseMessage response = await client.PostAsync(URI, httpContent);
+            using HttpResponseMessage response = await client.PostAsync(URI, httpContent);
             if (response.StatusCode == HttpStatusCode.Found)
             {
                 string resultData = await response.Content.ReadAsStringAsync();

@@ -54,10 +54,10 @@ namespace ZenleRo
 			{
 				GetRequestDetailsViewModel GetRequestModel = new GetRequestDetailsViewModel { UserId = GetUserID(), RequestId = _Request.Id };
 				Uri APIBaseUrl = new Uri(App.BaseUrl + "/api/app/GetRequestDetailsById");
-				HttpClient client = new HttpClient();
+				using HttpClient client = new HttpClient();
 				HttpContent content = new StringContent(JsonConvert.SerializeObject(GetRequestModel), Encoding.UTF8, "application/json");
 
-				HttpResponseMessage response = await client.PostAsync(APIBaseUrl, content);
+				using HttpResponseMessage response = await client.PostAsync(APIBaseUrl, content);
 
 				if (response.StatusCode == System.Net.HttpStatusCode.Found)
 				{
@@ -95,10 +95,10 @@ namespace ZenleRo
 			{
 				ChangeServiceStatus changeRequestStatus = new ChangeServiceStatus { RequestStatus = RequestStatus.Disputed, RequestId = _Request.Id };
 				Uri APIBaseUrl = new Uri(App.BaseUrl + "/api/app/ChangeRequestStatus");
-				HttpClient client = new HttpClient();
+				using HttpClient client = new HttpClient();
 				HttpContent content = new StringContent(JsonConvert.SerializeObject(changeRequestStatus), Encoding.UTF8, "application/json");
 
-				HttpResponseMessage response = await client.PostAsync(APIBaseUrl, content);
+				using HttpResponseMessage response = await client.PostAsync(APIBaseUrl, content);
 
 				if (response.StatusCode == System.Net.HttpStatusCode.OK)
 				{

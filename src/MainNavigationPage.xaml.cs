@@ -132,8 +132,8 @@ namespace ZenleRo
             try
             {
                 Uri uri = new Uri(App.BaseUrl + "/api/app/getAppIcons");
-                HttpClient client = new HttpClient();
-                HttpResponseMessage response = await client.GetAsync(uri);
+                using HttpClient client = new HttpClient();
+                using HttpResponseMessage response = await client.GetAsync(uri);
                 // Any other status leaves the header empty and shows no alert.
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {

@@ -66,8 +66,8 @@ namespace ZenleRo
             try
             {
                 Uri ur = new Uri(App.BaseUrl + "/api/app/getservices");
-                HttpClient client = new HttpClient();
-                HttpResponseMessage response = await client.GetAsync(ur);
+                using HttpClient client = new HttpClient();
+                using HttpResponseMessage response = await client.GetAsync(ur);
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
 
@@ -126,9 +126,9 @@ namespace ZenleRo
                 apiReuestModel.Services = PickedservicesList;
 
                 Uri ur = new Uri(App.BaseUrl + "/api/app/generaterequest");
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(apiReuestModel), Encoding.UTF8, "application/json");
-                HttpResponseMessage response = await client.PostAsync(ur, content);
+                using HttpResponseMessage response = await client.PostAsync(ur, content);
                 if (response.StatusCode == System.Net.HttpStatusCode.Created)
                 {
                     var res = await response.Content.ReadAsStringAsync();
@@ -138,11 +138,18 @@ namespace ZenleRo
                     activity.IsRunning = false;
                     activity.IsVisible = false;
                 }
-                if (response.StatusCode == System.Net.HttpStatusCode.BadRequest)
+                else if (response.StatusCode == System.Net.HttpStatusCode.BadRequest)
                 {
                     var res = await response.Content.ReadAsStringAsync();
 
                     await DisplayAlert("Error", "There was an error,please try again.", "OK");
+                    activity.IsEnabled = false;
+                    activity.IsRunning = false;
+                    activity.IsVisible = false;
+                }
+                else
+                {
+                    await DisplayAlert("Error...", response.StatusCode.ToString(), "OK");
                     activity.IsEnabled = false;
                     activity.IsRunning = false;
                     activity.IsVisible = false;

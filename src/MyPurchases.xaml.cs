@@ -38,8 +38,8 @@ namespace ZenleRo
                 string URL = App.BaseUrl + "/api/app/GetPurchaseDetails?UserId=" + GetUserID().ToString();
                 Uri uri = new Uri(URL);
 
-                HttpClient newClient = new HttpClient();
-                HttpResponseMessage response = await newClient.GetAsync(uri);
+                using HttpClient newClient = new HttpClient();
+                using HttpResponseMessage response = await newClient.GetAsync(uri);
 
                 if (response.StatusCode == HttpStatusCode.OK)
                 {

@@ -74,10 +74,10 @@ namespace ZenleRo
                 
                 var uri = new Uri(App.BaseUrl + "/api/app/generaterequest");
 
-                var client = new System.Net.Http.HttpClient();
+                using var client = new System.Net.Http.HttpClient();
                 var content = new System.Net.Http.StringContent(JsonConvert.SerializeObject(_request), System.Text.Encoding.UTF8, "application/json");
 
-                var response = await client.PostAsync(uri, content);
+                using var response = await client.PostAsync(uri, content);
                 if (response.StatusCode == HttpStatusCode.Created)
                 {
                     var userR = await response.Content.ReadAsStringAsync();
@@ -90,6 +90,13 @@ namespace ZenleRo
                 {
                     var tokenResponseString = await response.Content.ReadAsStringAsync();
                     await this.DisplayAlert("Error...", tokenResponseString, "OK");
+                    activity.IsEnabled = false;
+                    activity.IsRunning = false;
+                    activity.IsVisible = false;
+                }
+                else
+                {
+                    await this.DisplayAlert("Error...", response.StatusCode.ToString(), "OK");
                     activity.IsEnabled = false;
                     activity.IsRunning = false;
                     activity.IsVisible = false;

@@ -43,23 +43,27 @@ namespace ZenleRo
                        PlayerId = playerID;
                    });
 
-                    var client = new HttpClient();
+                    using var client = new HttpClient();
 
                     Uri RestUrl = new Uri(App.BaseUrl + "/api/users/RegisterUserFirstStep");
 
                     var mydata = new FirstRegisterViewModel()
                     {
                         PhoneNumber = PhoneNumber,
-                        TokenId = PlayerId
+                        TokenId = PlayerId,
+                        OTP = OTPEntered
                     };
 
                     HttpContent c = new StringContent(JsonConvert.SerializeObject(mydata), Encoding.UTF8, "application/json");
-                    var result = await client.PostAsync(RestUrl, c);
+                    using var result = await client.PostAsync(RestUrl, c);
                     if (result.StatusCode == HttpStatusCode.Created)
                     {
                         var response = await result.Content.ReadAsStringAsync();
                         var user = JsonConvert.DeserializeObject<UserReturnviewModel>(response);
                         await DisplayAlert("Welcome to Caltaro", "Thanks for choosing us to serve you the best.", "OK");
+                        activity.IsEnabled = false;
+                        activity.IsVisible = false;
+                        activity.IsRunning = false;
                         await Navigation.PushAsync(new Profile(user));
                     }
                     else if (result.StatusCode == HttpStatusCode.BadRequest)

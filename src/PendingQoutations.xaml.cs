@@ -41,9 +41,9 @@ namespace ZenleRo
                 qoutationByStatusModel.UserId = GetUserID();
                 qoutationByStatusModel.QoutationStatus = QoutationStatus.Pending;
                 Uri uri = new Uri(App.BaseUrl + "/api/app/GetQoutationsByStatus");
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 HttpContent contentPost = new StringContent(JsonConvert.SerializeObject(qoutationByStatusModel), Encoding.UTF8, "application/json");
-                var response = await client.PostAsync(uri, contentPost);
+                using var response = await client.PostAsync(uri, contentPost);
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     ListViewQoutation = JsonConvert.DeserializeObject<List<QoutationsSummaryViewModel>>(await response.Content.ReadAsStringAsync());

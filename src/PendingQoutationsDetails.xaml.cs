@@ -51,10 +51,10 @@ namespace ZenleRo {
                 };
 
                 Uri uri = new Uri(App.BaseUrl + "/api/app/ChangeQoutationStatus");
-                HttpClient httpClient = new HttpClient();
+                using HttpClient httpClient = new HttpClient();
                 HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(changeQoutationStatusModel), Encoding.UTF8, "application/json");
 
-                HttpResponseMessage httpResponse = await httpClient.PostAsync(uri, httpContent);
+                using HttpResponseMessage httpResponse = await httpClient.PostAsync(uri, httpContent);
 
                 if ((int) httpResponse.StatusCode == 200) {
                     var result = await httpResponse.Content.ReadAsStringAsync();
@@ -82,10 +82,10 @@ namespace ZenleRo {
                 };
 
                 Uri uri = new Uri(App.BaseUrl + "/api/app/ChangeQoutationStatus");
-                HttpClient httpClient = new HttpClient();
+                using HttpClient httpClient = new HttpClient();
                 HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(changeQoutationStatusModel), Encoding.UTF8, "application/json");
 
-                HttpResponseMessage httpResponse = await httpClient.PostAsync(uri, httpContent);
+                using HttpResponseMessage httpResponse = await httpClient.PostAsync(uri, httpContent);
 
                 if ((int) httpResponse.StatusCode == 200) {
                     var result = await httpResponse.Content.ReadAsStringAsync();

@@ -42,9 +42,9 @@ namespace ZenleRo
                     Status = RequestStatus.Pendding
                 };
                 var uri = new Uri(App.BaseUrl + "/api/app/getRequestsByStatus");
-                var httpClient = new HttpClient();
+                using var httpClient = new HttpClient();
                 var content = new StringContent(JsonConvert.SerializeObject(getInfo), Encoding.UTF8, "application/json");
-                var response = await httpClient.PostAsync(uri, content);
+                using var response = await httpClient.PostAsync(uri, content);
                 if (response.StatusCode == HttpStatusCode.Found)
                 {
                     var responsevalue = await response.Content.ReadAsStringAsync();

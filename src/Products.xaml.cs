@@ -39,8 +39,8 @@ namespace ZenleRo
                 // catch below.
                 int Id = services.Id;
                 var uri = new Uri(App.BaseUrl + "/api/app/getproductsbyservice/?ServiceId=" + Id);
-                HttpClient httpClient = new HttpClient();
-                HttpResponseMessage httpResponseMessage = await httpClient.GetAsync(uri);
+                using HttpClient httpClient = new HttpClient();
+                using HttpResponseMessage httpResponseMessage = await httpClient.GetAsync(uri);
                 // Only 200 counts as success. A 404 shows the response body as the message, and
                 // any other status shows its name.
                 if (httpResponseMessage.StatusCode == System.Net.HttpStatusCode.OK)
@@ -78,8 +78,8 @@ namespace ZenleRo
             try
             {
                 var uri = new Uri(App.BaseUrl + "/api/app/getproducts");
-                HttpClient httpClient = new HttpClient();
-                HttpResponseMessage httpResponseMessage = await httpClient.GetAsync(uri);
+                using HttpClient httpClient = new HttpClient();
+                using HttpResponseMessage httpResponseMessage = await httpClient.GetAsync(uri);
                 if (httpResponseMessage.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     string response;

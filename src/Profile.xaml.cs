@@ -15,8 +15,8 @@ namespace ZenleRo
     public partial class Profile : ContentPage
     {
         /// <summary>
-        /// Replaced by either constructor, so the save paths always write into the model that came
-        /// in or was loaded, never into this blank one.
+        /// Replaced by either constructor, so the save paths write into the model that came in or
+        /// was loaded; this blank one stays only when nothing was stored.
         /// </summary>
         public UserReturnviewModel ReturnviewModel = new UserReturnviewModel();
         /// <summary>
@@ -50,9 +50,9 @@ namespace ZenleRo
             try
             {
                 string value = GetUser("User");
-                // If nothing was stored under "User", no object comes back and the property reads
-                // below throw into the catch, which shows the full exception text.
-                UserReturnviewModel objUserReturnviewModel = JsonConvert.DeserializeObject<UserReturnviewModel>(value);
+                // If nothing was stored under "User", no object comes back and the blank model is
+                // kept.
+                UserReturnviewModel objUserReturnviewModel = JsonConvert.DeserializeObject<UserReturnviewModel>(value) ?? ReturnviewModel;
                 // Keeping the stored object means properties the form doesn't show are posted back
                 // unchanged on update.
                 ReturnviewModel = objUserReturnviewModel;
@@ -99,10 +99,10 @@ namespace ZenleRo
                 ReturnviewModel.Address = txtAddress.Text;
 
                 var url = new Uri(App.BaseUrl + "/api/users/RegisterUserSecondStep");
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 HttpContent addToCart = new StringContent(JsonConvert.SerializeObject(ReturnviewModel), Encoding.UTF8, "application/json");
 
-                HttpResponseMessage result = await client.PostAsync(url, addToCart);
+                using HttpResponseMessage result = await client.PostAsync(url, addToCart);
                 // Here only 201 Created counts as success; 400 shows the server's body and any
                 // other status shows a generic message.
                 if (result.StatusCode == HttpStatusCode.Created)
@@ -119,15 +119,24 @@ namespace ZenleRo
                 {
                     string resultContent = await result.Content.ReadAsStringAsync();
                     await DisplayAlert("Error...", resultContent, "OK");
+                    activity.IsEnabled = false;
+                    activity.IsVisible = false;
+                    activity.IsRunning = false;
                 }
                 else
                 {
                     await DisplayAlert("Error...!", "Internel Server Error...", "OK");
+                    activity.IsEnabled = false;
+                    activity.IsVisible = false;
+                    activity.IsRunning = false;
                 }
             }
             catch (Exception ex)
             {
                 await DisplayAlert("Error...!", ex.Message, "OK");
+                activity.IsEnabled = false;
+                activity.IsVisible = false;
+                activity.IsRunning = false;
             }
         }
 
@@ -149,7 +158,7 @@ namespace ZenleRo
                 {
                     // A null email takes this branch, which leaves the model's Email as it was,
                     // e.g. the value loaded from storage.
-                    if (txtEmail.Text==null && txtLName.Text!=null && txtLName.Text!=null && txtAddress.Text!= null)
+                    if (txtEmail.Text==null && txtFName.Text!=null && txtLName.Text!=null && txtAddress.Text!= null)
                     {
                         try
                         {
@@ -163,10 +172,10 @@ namespace ZenleRo
                                 // Both update branches post the whole model, so every property it
                                 // carries is sent, not just the four edited ones.
                                 var url = new Uri(App.BaseUrl + "/api/users/UpdateUserProfile");
-                                HttpClient client = new HttpClient();
+                                using HttpClient client = new HttpClient();
                                 HttpContent addToCart = new StringContent(JsonConvert.SerializeObject(ReturnviewModel), Encoding.UTF8, "application/json");
 
-                                HttpResponseMessage result = await client.PostAsync(url, addToCart);
+                                using HttpResponseMessage result = await client.PostAsync(url, addToCart);
                                 // Unlike the register call, success here is 200 OK.
                                 if (result.StatusCode == HttpStatusCode.OK)
                                 {
@@ -197,6 +206,13 @@ namespace ZenleRo
                                     activity.IsVisible = false;
                                     activity.IsRunning = false;
                                 }
+                                else
+                                {
+                                    await DisplayAlert("Error...", result.StatusCode.ToString(), "OK");
+                                    activity.IsEnabled = false;
+                                    activity.IsVisible = false;
+                                    activity.IsRunning = false;
+                                }
                         }
                         catch (Exception ex)
                         {
@@ -207,7 +223,7 @@ namespace ZenleRo
                             return;
                         }
                     }
-                    else if (txtLName.Text != null && txtLName.Text != null && txtAddress.Text != null)
+                    else if (txtFName.Text != null && txtLName.Text != null && txtAddress.Text != null)
                     {
                         try
                         {
@@ -222,10 +238,10 @@ namespace ZenleRo
                             ReturnviewModel.Address = txtAddress.Text;
 
                                 var url = new Uri(App.BaseUrl + "/api/users/UpdateUserProfile");
-                                HttpClient client = new HttpClient();
+                                using HttpClient client = new HttpClient();
                                 HttpContent addToCart = new StringContent(JsonConvert.SerializeObject(ReturnviewModel), Encoding.UTF8, "application/json");
 
-                                HttpResponseMessage result = await client.PostAsync(url, addToCart);
+                                using HttpResponseMessage result = await client.PostAsync(url, addToCart);
                                 if (result.StatusCode == HttpStatusCode.OK)
                                 {
                                     string resultContent = await result.Content.ReadAsStringAsync();
@@ -251,6 +267,13 @@ namespace ZenleRo
                                     activity.IsVisible = false;
                                     activity.IsRunning = false;
                                 }
+                                else
+                                {
+                                    await DisplayAlert("Error...", result.StatusCode.ToString(), "OK");
+                                    activity.IsEnabled = false;
+                                    activity.IsVisible = false;
+                                    activity.IsRunning = false;
+                                }
                         }
                         catch (Exception ex)
                         {
@@ -263,7 +286,7 @@ namespace ZenleRo
                     }
                     else
                     {
-                        // Reached when the last name or the address entry is null.
+                        // Reached when the first name, the last name or the address entry is null.
                         await DisplayAlert("Warning", "First Name ,Last Name and Address is compulsory.", "OK");
                         activity.IsEnabled = false;
                         activity.IsVisible = false;

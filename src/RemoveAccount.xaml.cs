@@ -20,9 +20,6 @@ namespace ZenleRo
             activity.IsVisible = true;
             activity.IsEnabled = true;
             GetImage();
-            activity.IsRunning = false;
-            activity.IsVisible = false;
-            activity.IsEnabled = false;
         }
 
         private async void GetImage()
@@ -30,8 +27,8 @@ namespace ZenleRo
             try
             {
                 string ApiUrl = App.BaseUrl + "/api/app/getAppIcons";
-                HttpClient client = new HttpClient();
-                HttpResponseMessage response = await client.GetAsync(new Uri(ApiUrl));
+                using HttpClient client = new HttpClient();
+                using HttpResponseMessage response = await client.GetAsync(new Uri(ApiUrl));
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     var Content = await response.Content.ReadAsStringAsync();
@@ -44,6 +41,9 @@ namespace ZenleRo
             {
                 await DisplayAlert("Error", ex.Message, "OK");
             }
+            activity.IsRunning = false;
+            activity.IsVisible = false;
+            activity.IsEnabled = false;
         }
         public string GetUser()
         {
@@ -60,9 +60,9 @@ namespace ZenleRo
                 if (DeseillizedList.Phonenumber == txtPhoneNumber.Text)
                 {
                     string ApiUrl = App.BaseUrl + "/api/users/RemoveAccount";
-                    HttpClient client = new HttpClient();
+                    using HttpClient client = new HttpClient();
                     HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(DeseillizedList), System.Text.Encoding.UTF8, "application/json");
-                    HttpResponseMessage response = await client.PostAsync(new Uri(ApiUrl),httpContent);
+                    using HttpResponseMessage response = await client.PostAsync(new Uri(ApiUrl),httpContent);
                     if (response.StatusCode == System.Net.HttpStatusCode.OK)
                     {
                         Preferences.Remove("User");
@@ -72,13 +72,20 @@ namespace ZenleRo
                         activity.IsEnabled = false;
                         await Navigation.PushAsync(new SignUp());
                     }
-                    if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
+                    else if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
                     {
                         await DisplayAlert("Error", "Phone number is not matched with your associated account.", "OK");
                         activity.IsRunning = false;
                         activity.IsVisible = false;
                         activity.IsEnabled = false;
                         return;
+                    }
+                    else
+                    {
+                        activity.IsRunning = false;
+                        activity.IsVisible = false;
+                        activity.IsEnabled = false;
+                        await DisplayAlert("Error...", response.StatusCode.ToString(), "OK");
                     }
                 }
                 else

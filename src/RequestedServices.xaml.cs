@@ -42,9 +42,9 @@ namespace ZenleRo
                     Status = RequestStatus.Initiated
                 };
                 var url = new Uri(App.BaseUrl + "/api/app/getRequestsByStatus");
-                var httpClient = new HttpClient();
+                using var httpClient = new HttpClient();
                 var content = new StringContent(JsonConvert.SerializeObject(filterdatamodel), Encoding.UTF8, "application/json");
-                var response = await httpClient.PostAsync(url, content);
+                using var response = await httpClient.PostAsync(url, content);
                 if (response.StatusCode == HttpStatusCode.Found)
                 {
                     lstServices = JsonConvert.DeserializeObject<List<Request>>(await response.Content.ReadAsStringAsync());

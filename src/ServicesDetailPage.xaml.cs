@@ -49,9 +49,9 @@ namespace ZenleRo
                     RequestId = _Request.Id,
                 };
                 var url = new Uri($"{App.BaseUrl}/api/app/GetRequestDetailsById");
-                var client = new HttpClient();
+                using var client = new HttpClient();
                 var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
-                var response = await client.PostAsync(url, content);
+                using var response = await client.PostAsync(url, content);
                 if (response.StatusCode == System.Net.HttpStatusCode.Found)
                 {
                     var messages = JsonConvert.DeserializeObject<System.Collections.Generic.List<DetailsViewModel>>(await response.Content.ReadAsStringAsync());
@@ -61,6 +61,10 @@ namespace ZenleRo
                 {
                     MateriallistView.IsVisible = false;
                     lblmaterialinfo.IsVisible = true;
+                }
+                else
+                {
+                    await DisplayAlert("Error...", response.StatusCode.ToString(), "OK");
                 }
             }
             catch (Exception ex)
@@ -83,9 +87,9 @@ namespace ZenleRo
                     RequestId= _Request.Id,
                 };
                 var url = new Uri($"{App.BaseUrl}/api/app/ChangeRequestStatus");
-                   var client = new HttpClient();
+                   using var client = new HttpClient();
                 var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
-                var response = await client.PostAsync(url, content);
+                using var response = await client.PostAsync(url, content);
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     await response.Content.ReadAsStringAsync();
@@ -117,9 +121,9 @@ namespace ZenleRo
                     RequestId = _Request.Id,
                 };
                 var url = new Uri($"{App.BaseUrl}/api/app/ChangeRequestStatus");
-                var client = new HttpClient();
+                using var client = new HttpClient();
                 var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
-                var response = await client.PostAsync(url, content);
+                using var response = await client.PostAsync(url, content);
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     await response.Content.ReadAsStringAsync();

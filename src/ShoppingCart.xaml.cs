@@ -141,14 +141,14 @@ namespace ZenleRo
                 var CreatePurchase = new CreatePurchaseModel()
                 {
                     UserId = GetUserID(),
-                    TotalAmount = Convert.ToInt32(lblTotalNetAmount.Text),
+                    TotalAmount = Convert.ToDouble(lblTotalNetAmount.Text),
                     PurchasedItems = _ListProductModels
                 };
                 Uri uri = new Uri(App.BaseUrl + "/api/app/CreatePurchase");
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 var values = JsonConvert.SerializeObject(CreatePurchase);
                 HttpContent content = new StringContent(values, Encoding.UTF8, "application/json");
-                HttpResponseMessage response = await client.PostAsync(uri, content);
+                using HttpResponseMessage response = await client.PostAsync(uri, content);
 
 
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)

@@ -37,9 +37,9 @@ namespace ZenleRo
                 string code = new Random().Next(0, 1000000).ToString("D6");
 
                 var uri = new Uri(App.BaseUrl + "/api/users/SendOTP");
-                var client = new HttpClient();
+                using var client = new HttpClient();
                 var content = new StringContent(JsonConvert.SerializeObject(new { PhoneNumber = phone, OTP = code }), Encoding.UTF8, "application/json");
-                var response = await client.PostAsync(uri, content);
+                using var response = await client.PostAsync(uri, content);
                 activity.IsEnabled = false;
                 activity.IsVisible = false;
                 activity.IsRunning = false;

@@ -61,6 +61,8 @@ namespace ZenleRo.Server
                     return handler();
             }
             StoredUser FindUser(string id) => data.Users.FirstOrDefault(u => u.Id == id);
+            // The last code texted to each number.
+            var codes = new Dictionary<string, string>();
 
             app.MapGet("/api/app/getAppIcons", () => Locked(() => Results.Json(data.Company)));
 
@@ -70,6 +72,7 @@ namespace ZenleRo.Server
             {
                 if (string.IsNullOrEmpty(otp.PhoneNumber) || string.IsNullOrEmpty(otp.OTP))
                     return Message(400, "Phone number and code are required.");
+                codes[otp.PhoneNumber] = otp.OTP;
                 Console.WriteLine($"SMS to {otp.PhoneNumber}: Your verification code is {otp.OTP}");
                 return Results.Ok();
             }));
@@ -78,6 +81,8 @@ namespace ZenleRo.Server
             {
                 if (string.IsNullOrEmpty(model.PhoneNumber))
                     return Message(400, "Phone number is required.");
+                if (!codes.TryGetValue(model.PhoneNumber, out string code) || code != model.OTP)
+                    return Message(400, "OTP didn't match.");
                 // A known number signs in again as the same user.
                 var user = data.Users.FirstOrDefault(u => u.Phonenumber == model.PhoneNumber);
                 if (user == null)

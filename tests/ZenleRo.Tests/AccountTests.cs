@@ -36,6 +36,11 @@ namespace ZenleRo.Tests
                 Assert.Contains("ALERT Warning: First Name ,Last Name and Address is compulsory. [OK]", session.Do("tap Update"));
                 Assert.Equal("Khan", session.Data.Users[0].LastName);
                 Assert.Equal("12 Main St", session.Data.Users[0].Address);
+
+                session.Data.Users = null;
+                string shown = session.Do("set txtAddress 12 Main St", "tap Update");
+                Assert.Contains("ALERT Error...: InternalServerError [OK]", shown);
+                Assert.DoesNotContain("(busy)", shown);
             }
         }
 
@@ -50,6 +55,11 @@ namespace ZenleRo.Tests
                 Assert.Contains("ALERT Message Sent: Ann thanks for contact us. [OK]", session.Do("set txtMessage Great work", "tap Send"));
                 var contact = Assert.Single(session.Data.Contacts);
                 Assert.Equal(("Ann", "03001112222", "Great work"), (contact.Name, contact.Phonenumber, contact.Message));
+
+                session.Data.Contacts = null;
+                shown = session.Do("tap Send");
+                Assert.Contains("ALERT Error...: InternalServerError [OK]", shown);
+                Assert.DoesNotContain("(busy)", shown);
             }
         }
 
@@ -82,7 +92,14 @@ namespace ZenleRo.Tests
                 Assert.Contains("ALERT Error: Phone number is not matched with your associated account. [OK]", session.Do("set txtPhoneNumber 03009999999", "tap Remove Account"));
                 Assert.Single(session.Data.Users);
 
+                var users = session.Data.Users;
+                session.Data.Users = null;
                 string shown = session.Do("set txtPhoneNumber 03001112222", "tap Remove Account");
+                Assert.Contains("ALERT Error...: InternalServerError [OK]", shown);
+                Assert.DoesNotContain("(busy)", shown);
+                session.Data.Users = users;
+
+                shown = session.Do("tap Remove Account");
                 Assert.Contains("ALERT Account Removed: Your account has been removed [OK]", shown);
                 Assert.Empty(session.Data.Users);
                 Assert.Null(session.StoredUser);

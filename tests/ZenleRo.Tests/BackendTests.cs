@@ -37,13 +37,15 @@ namespace ZenleRo.Tests
         [Fact]
         public void AKnownNumberSignsInAgainAsTheSameUser()
         {
-            var response = Post("/api/users/RegisterUserFirstStep", new FirstRegisterViewModel { PhoneNumber = "03001112222", TokenId = "player-2" });
+            Post("/api/users/SendOTP", new { PhoneNumber = "03001112222", OTP = "123456" });
+            var response = Post("/api/users/RegisterUserFirstStep", new FirstRegisterViewModel { PhoneNumber = "03001112222", TokenId = "player-2", OTP = "123456" });
             Assert.Equal(HttpStatusCode.Created, response.StatusCode);
             Assert.Equal("u-ann", JsonConvert.DeserializeObject<UserReturnviewModel>(Body(response)).Id);
             Assert.Single(data.Users);
             Assert.Equal("player-2", data.Users[0].TokenId);
 
-            response = Post("/api/users/RegisterUserFirstStep", new FirstRegisterViewModel { PhoneNumber = "03007778888" });
+            Post("/api/users/SendOTP", new { PhoneNumber = "03007778888", OTP = "654321" });
+            response = Post("/api/users/RegisterUserFirstStep", new FirstRegisterViewModel { PhoneNumber = "03007778888", OTP = "654321" });
             Assert.Equal(HttpStatusCode.Created, response.StatusCode);
             Assert.NotEqual("u-ann", JsonConvert.DeserializeObject<UserReturnviewModel>(Body(response)).Id);
             Assert.Equal(2, data.Users.Count);
@@ -62,6 +64,8 @@ namespace ZenleRo.Tests
             var plumbing = new List<Models.Services> { new Models.Services { Id = 1 } };
             yield return new object[] { "/api/users/SendOTP", new { PhoneNumber = "", OTP = "123456" }, 400 };
             yield return new object[] { "/api/users/RegisterUserFirstStep", new FirstRegisterViewModel(), 400 };
+            // A number that no code was texted to.
+            yield return new object[] { "/api/users/RegisterUserFirstStep", new FirstRegisterViewModel { PhoneNumber = "03001112222", OTP = "123456" }, 400 };
             yield return new object[] { "/api/users/RegisterUserSecondStep", stranger, 400 };
             yield return new object[] { "/api/users/RegisterUserSecondStep", noAddress, 400 };
             yield return new object[] { "/api/users/UpdateUserProfile", stranger, 404 };

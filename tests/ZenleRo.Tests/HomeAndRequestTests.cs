@@ -20,6 +20,11 @@ namespace ZenleRo.Tests
             using (var session = SignedIn())
             {
                 Assert.Contains("listView:\n  1. Plumbing | Leaks and pipes\n  2. Electrical | Wiring\n", session.Screen.Replace("\r", ""));
+
+                App.BaseUrl += "/gone";
+                string shown = session.Do("tap navigationList 1");
+                Assert.Contains("ALERT Error...: NotFound [OK]", shown);
+                Assert.DoesNotContain("(busy)", shown);
             }
         }
 
@@ -50,6 +55,11 @@ namespace ZenleRo.Tests
                 string shown = session.Do("tap listView 1", "tap Send");
                 Assert.Contains("ALERT Error...: Please describe the problem. [OK]", shown);
                 Assert.Empty(session.Data.Requests);
+
+                session.Data.Requests = null;
+                shown = session.Do("set txtDescription Leak", "tap Send");
+                Assert.Contains("ALERT Error...: InternalServerError [OK]", shown);
+                Assert.DoesNotContain("(busy)", shown);
             }
         }
 
@@ -69,6 +79,11 @@ namespace ZenleRo.Tests
                 var request = Assert.Single(session.Data.Requests);
                 Assert.Equal("Multiple Services", request.Title);
                 Assert.Equal(new[] { 2 }, request.ServiceIds);
+
+                session.Data.Requests = null;
+                shown = session.Do("tap Send");
+                Assert.Contains("ALERT Error...: InternalServerError [OK]", shown);
+                Assert.DoesNotContain("(busy)", shown);
             }
         }
 

@@ -58,7 +58,10 @@ namespace ZenleRo.Tests
                 Assert.Contains("ALERT Welcome to Caltaro", shown);
                 Assert.IsType<Profile>(session.Top);
 
-                shown = session.Do("set txtFName Sara", "set txtLName Ali", "set txtAddress 5 Hill Rd", "tap Save");
+                shown = session.Do("set txtFName Sara", "set txtLName Ali", "tap Save");
+                Assert.Contains("ALERT Error...: First name, last name and address are required. [OK]", shown);
+                Assert.DoesNotContain("(busy)", shown);
+                shown = session.Do("set txtAddress 5 Hill Rd", "tap Save");
                 var user = Assert.Single(session.Data.Users);
                 Assert.Equal(("03005556666", "Sara", "Ali", "5 Hill Rd"), (user.Phonenumber, user.FirstName, user.LastName, user.Address));
                 // The second step of the registration, not a profile update.

@@ -71,6 +71,19 @@ namespace ZenleRo.Tests
         }
 
         [Fact]
+        public void CheckoutTakesATotalWithCents()
+        {
+            var data = TestData.Catalogue(TestData.Ann());
+            data.Products[0].Price = 12.5;
+            using (var session = new Session(data, TestData.Ann()))
+            {
+                session.Do(StoreRow, "tap btnWholeStore", "tap btnAddToCart 1", "tap Add to Cart", "tap View Cart");
+                Assert.Contains("ALERT Order Placed: Thank you for shopping at Caltaro [OK]", session.Do("tap Checkout"));
+                Assert.Equal(12.5, Assert.Single(session.Data.Purchases).PurchaseAmount);
+            }
+        }
+
+        [Fact]
         public void MyPurchasesListsThePurchasesAndTheirDetails()
         {
             var data = TestData.Catalogue(TestData.Ann());
