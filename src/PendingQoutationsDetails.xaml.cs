@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using Xamarin.Essentials;
@@ -56,11 +57,11 @@ namespace ZenleRo {
 
                 using HttpResponseMessage httpResponse = await httpClient.PostAsync(uri, httpContent);
 
-                if ((int) httpResponse.StatusCode == 200) {
+                if (httpResponse.StatusCode == HttpStatusCode.OK) {
                     var result = await httpResponse.Content.ReadAsStringAsync();
                     await DisplayAlert("Accepted", "Qoutation has been accepted successfuly.", "OK");
 
-                } else if ((int) httpResponse.StatusCode == 404) {
+                } else if (httpResponse.StatusCode == HttpStatusCode.NotFound) {
                     var result = await httpResponse.Content.ReadAsStringAsync();
                     await DisplayAlert("Error...", result, "OK");
 
@@ -87,11 +88,11 @@ namespace ZenleRo {
 
                 using HttpResponseMessage httpResponse = await httpClient.PostAsync(uri, httpContent);
 
-                if ((int) httpResponse.StatusCode == 200) {
+                if (httpResponse.StatusCode == HttpStatusCode.OK) {
                     var result = await httpResponse.Content.ReadAsStringAsync();
                     await DisplayAlert("Cancelled", "Qoutation has been cancelled successfuly.", "OK");
 
-                } else if ((int) httpResponse.StatusCode == 404) {
+                } else if (httpResponse.StatusCode == HttpStatusCode.NotFound) {
                     var result = await httpResponse.Content.ReadAsStringAsync();
                     await DisplayAlert("Error...", result, "OK");
 
