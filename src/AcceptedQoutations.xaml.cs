@@ -21,7 +21,7 @@ namespace ZenleRo
         public AcceptedQoutations()
         {
             InitializeComponent();
-            GetPendingQoutations();
+            GetAcceptedQoutations();
         }
         public string GetUser(string key)
         {
@@ -34,7 +34,7 @@ namespace ZenleRo
             return user.Id;
         }
 
-        private async void GetPendingQoutations()
+        private async void GetAcceptedQoutations()
         {
             
             try

@@ -17,7 +17,7 @@ namespace ZenleRo
         public Pending_Services()
         {
             InitializeComponent();
-            GetPendingQoutations();
+            GetPendingServices();
         }
         public string GetUser(string key)
         {
@@ -28,7 +28,7 @@ namespace ZenleRo
             var user = JsonConvert.DeserializeObject<UserReturnviewModel>(GetUser("User"));
             return user.Id;
         }
-        private async void GetPendingQoutations()
+        private async void GetPendingServices()
         {
             try
             {

@@ -17,7 +17,7 @@ namespace ZenleRo
         public RequestedServices()
         {
             InitializeComponent();
-            GetPendingQoutations();
+            GetRequestedServices();
         }
         public string GetUser(string key)
         {
@@ -27,7 +27,7 @@ namespace ZenleRo
         {
             return JsonConvert.DeserializeObject<UserReturnviewModel>(GetUser("User")).Id;
         }
-        private async void GetPendingQoutations()
+        private async void GetRequestedServices()
         {
 
             try
