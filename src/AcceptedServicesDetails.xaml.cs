@@ -25,9 +25,7 @@ namespace ZenleRo
             lblAvailableDateTime.Text = _Request.AvalibilityTiming.ToString();
             lblRequestedDateTime.Text = _Request.VisitingTime.ToString();
             lblCost.Text = _Request.Cost.ToString();
-            // This label sits beside "Visiting Charges" in the summary, so it shows
-            // VisitingCharges.
-            lblMaterialAmount.Text = _Request.VisitingCharges.ToString();
+            lblVisitingCharges.Text = _Request.VisitingCharges.ToString();
             lblServices.Text = _Request.ServiceRequests;
             // The total is computed on the device from the same two fields shown above, not read
             // from the server.

@@ -28,7 +28,7 @@ namespace ZenleRo
             lblRequestedDateTime.Text = _Request.VisitingTime.ToString();
             lblCost.Text = _Request.Cost.ToString();
             lblServices.Text = _Request.ServiceRequests;
-            lblMaterialAmount.Text= _Request.VisitingCharges.ToString();
+            lblVisitingCharges.Text= _Request.VisitingCharges.ToString();
              lblTotalAmount.Text = (_Request.VisitingCharges+ _Request.Cost).ToString();
             GetRequestDetails();
 

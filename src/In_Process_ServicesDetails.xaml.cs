@@ -29,7 +29,7 @@ namespace ZenleRo
 			lblAvailableDateTime.Text = _Request.AvalibilityTiming.ToString();
 			lblRequestedDateTime.Text = _Request.VisitingTime.ToString();
 			lblCost.Text = _Request.Cost.ToString();
-			lblMaterialAmount.Text = _Request.VisitingCharges.ToString();
+			lblVisitingCharges.Text = _Request.VisitingCharges.ToString();
 			lblTotalAmount.Text = (_Request.VisitingCharges + _Request.Cost).ToString() ;
 			lblServices.Text = _Request.ServiceRequests;
 
