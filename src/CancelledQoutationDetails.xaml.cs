@@ -57,7 +57,7 @@ namespace ZenleRo
         {
             try
             {
-                var statusCahngeData = new ChangeQoutationStatusModel
+                var statusChangeData = new ChangeQoutationStatusModel
                 {
                     QoutationId = _Qoutation.Id,
                     QoutationStatus = QoutationStatus.Reqoutation,
@@ -65,7 +65,7 @@ namespace ZenleRo
 
                 Uri uri = new Uri(App.BaseUrl + "/api/app/ChangeQoutationStatus");
                 using var client = new HttpClient();
-                HttpContent contentPost = new StringContent(JsonConvert.SerializeObject(statusCahngeData), Encoding.UTF8, "application/json");
+                HttpContent contentPost = new StringContent(JsonConvert.SerializeObject(statusChangeData), Encoding.UTF8, "application/json");
                 using var responsePost = await client.PostAsync(uri, contentPost);
                 // Only 200 counts as success. Any other status, including other 2xx codes, is
                 // reported as an error.

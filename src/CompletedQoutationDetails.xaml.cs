@@ -70,24 +70,24 @@ namespace ZenleRo
                 Uri uri = new Uri(App.BaseUrl + "/api/app/ChangeQoutationStatus");
                 using var httpClient = new HttpClient();
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(changeQoutationStatusModel), Encoding.UTF8, "application/json");
-                using HttpResponseMessage _HttpResponseMessage = await httpClient.PostAsync(uri, content);
+                using HttpResponseMessage response = await httpClient.PostAsync(uri, content);
 
                 // Only 200 counts as success. A 404 shows the response body, and any other status
                 // shows just its name.
-                if (_HttpResponseMessage.StatusCode == HttpStatusCode.OK)
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
-                    var _respone = await _HttpResponseMessage.Content.ReadAsStringAsync();
+                    var result = await response.Content.ReadAsStringAsync();
                     await DisplayAlert("Issue Reported", "Your Issue has been  reported successfuly.", "OK");
                 }
-                else if (_HttpResponseMessage.StatusCode == HttpStatusCode.NotFound)
+                else if (response.StatusCode == HttpStatusCode.NotFound)
                 {
-                    var _respone = await _HttpResponseMessage.Content.ReadAsStringAsync();
-                    await DisplayAlert("Error...", _respone, "OK");
+                    var result = await response.Content.ReadAsStringAsync();
+                    await DisplayAlert("Error...", result, "OK");
 
                 }
                 else
                 {
-                    await DisplayAlert("Error...", _HttpResponseMessage.StatusCode.ToString(), "OK");
+                    await DisplayAlert("Error...", response.StatusCode.ToString(), "OK");
                 }
             }
             catch (Exception ex)

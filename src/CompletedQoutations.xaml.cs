@@ -32,15 +32,15 @@ namespace ZenleRo
         private string GetUserID()
         {
 
-            var json2 = GetUser("User");
-            var u = JsonConvert.DeserializeObject<UserReturnviewModel>(json2);
-            return u.Id;
+            var json = GetUser("User");
+            var user = JsonConvert.DeserializeObject<UserReturnviewModel>(json);
+            return user.Id;
         }
         private async void GetCompletedQoutations()
         {
             try
             {
-                QoutationByStatusModel userVM = new QoutationByStatusModel()
+                QoutationByStatusModel qoutationByStatusModel = new QoutationByStatusModel()
                 {
                     UserId = GetUserID(),
                     QoutationStatus = QoutationStatus.Completed
@@ -48,13 +48,13 @@ namespace ZenleRo
                 var uri = new Uri(App.BaseUrl + "/api/app/GetQoutationsByStatus");
                 using var client = new HttpClient();
 
-                HttpContent content = new StringContent(JsonConvert.SerializeObject(userVM), Encoding.UTF8, "application/json");
+                HttpContent content = new StringContent(JsonConvert.SerializeObject(qoutationByStatusModel), Encoding.UTF8, "application/json");
                 using var response = await client.PostAsync(uri, content);
 
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
-                    var content2 = await response.Content.ReadAsStringAsync();
-                    ListViewQoutation = JsonConvert.DeserializeObject<List<QoutationsSummaryViewModel>>(content2);
+                    var result = await response.Content.ReadAsStringAsync();
+                    ListViewQoutation = JsonConvert.DeserializeObject<List<QoutationsSummaryViewModel>>(result);
                     foreach (var q in ListViewQoutation)
                     {
                         lstQooutations.Add(q.Qoutation);
@@ -64,7 +64,7 @@ namespace ZenleRo
                 else
                 if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
                 {
-                    var content2 = await response.Content.ReadAsStringAsync();
+                    var result = await response.Content.ReadAsStringAsync();
                     await DisplayAlert("Not Found...", $"There are no Completed Qoutations", "OK");
                 }
                 else
@@ -85,9 +85,9 @@ namespace ZenleRo
         {
             var item = listView.SelectedItem as Qoutation;
 
-            QoutationsSummaryViewModel t = ListViewQoutation.Where(viewModel => viewModel.Qoutation.Id == item.Id).FirstOrDefault();
+            QoutationsSummaryViewModel selectedViewModel = ListViewQoutation.Where(viewModel => viewModel.Qoutation.Id == item.Id).FirstOrDefault();
 
-            await Navigation.PushAsync(new CompletedQoutationDetails(t));
+            await Navigation.PushAsync(new CompletedQoutationDetails(selectedViewModel));
 
         }
 

@@ -46,8 +46,8 @@ namespace ZenleRo
 
         private async void ServiceslistView_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            Models.Services select = this.ServiceslistView.SelectedItem as Models.Services;
-            await Navigation.PushAsync(new Products(select));
+            Models.Services service = this.ServiceslistView.SelectedItem as Models.Services;
+            await Navigation.PushAsync(new Products(service));
         }
         private async void btnWholeStore_Clicked(object sender, EventArgs e)
         {

@@ -42,9 +42,9 @@ namespace ZenleRo
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     var content = await response.Content.ReadAsStringAsync();
-                    var subCategoryIds = JsonConvert.DeserializeObject<List<Models.Services>>(content);
+                    var servicesList = JsonConvert.DeserializeObject<List<Models.Services>>(content);
                     // Replaces the ItemsSource binding from the XAML with the fetched list.
-                    listView.ItemsSource = subCategoryIds;
+                    listView.ItemsSource = servicesList;
 
                     activity.IsEnabled = false;
                     activity.IsVisible = false;

@@ -34,7 +34,7 @@ namespace ZenleRo
         {
             try
             {
-                var Qoutation = new QoutationByStatusModel()
+                var qoutationByStatusModel = new QoutationByStatusModel()
                 {
                     UserId = GetUserID(),
                     QoutationStatus = QoutationStatus.InProcess
@@ -43,7 +43,7 @@ namespace ZenleRo
                 Uri requestUri = new Uri(App.BaseUrl + @"/api/app/GetQoutationsByStatus");
 
                 using var client = new HttpClient();
-                HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(Qoutation), Encoding.UTF8, "application/json");
+                HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(qoutationByStatusModel), Encoding.UTF8, "application/json");
                 using var response = await client.PostAsync(requestUri, httpContent);
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {

@@ -53,11 +53,11 @@ namespace ZenleRo
 			try
 			{
 				GetRequestDetailsViewModel GetRequestModel = new GetRequestDetailsViewModel { UserId = GetUserID(), RequestId = _Request.Id };
-				Uri APIBaseUrl = new Uri(App.BaseUrl + "/api/app/GetRequestDetailsById");
+				Uri uri = new Uri(App.BaseUrl + "/api/app/GetRequestDetailsById");
 				using HttpClient client = new HttpClient();
 				HttpContent content = new StringContent(JsonConvert.SerializeObject(GetRequestModel), Encoding.UTF8, "application/json");
 
-				using HttpResponseMessage response = await client.PostAsync(APIBaseUrl, content);
+				using HttpResponseMessage response = await client.PostAsync(uri, content);
 
 				if (response.StatusCode == System.Net.HttpStatusCode.Found)
 				{
@@ -94,11 +94,11 @@ namespace ZenleRo
 			try
 			{
 				ChangeServiceStatus changeRequestStatus = new ChangeServiceStatus { RequestStatus = RequestStatus.Disputed, RequestId = _Request.Id };
-				Uri APIBaseUrl = new Uri(App.BaseUrl + "/api/app/ChangeRequestStatus");
+				Uri uri = new Uri(App.BaseUrl + "/api/app/ChangeRequestStatus");
 				using HttpClient client = new HttpClient();
 				HttpContent content = new StringContent(JsonConvert.SerializeObject(changeRequestStatus), Encoding.UTF8, "application/json");
 
-				using HttpResponseMessage response = await client.PostAsync(APIBaseUrl, content);
+				using HttpResponseMessage response = await client.PostAsync(uri, content);
 
 				if (response.StatusCode == System.Net.HttpStatusCode.OK)
 				{

@@ -45,11 +45,11 @@ namespace ZenleRo
 
             try
             {
-                var x = ServicePicker.Items[ServicePicker.SelectedIndex];
+                var pickedName = ServicePicker.Items[ServicePicker.SelectedIndex];
 
-                var servie = servicesList.Single(cm => cm.Name == x);
+                var service = servicesList.Single(cm => cm.Name == pickedName);
 
-                PickedservicesList.Add(servie);
+                PickedservicesList.Add(service);
                 ServiceslistView.ItemsSource = null;
                 ServiceslistView.ItemsSource = PickedservicesList;
             }
@@ -92,8 +92,8 @@ namespace ZenleRo
         }
         private void btnRemove_Clicked_1(object sender, EventArgs e)
         {
-            var button = (sender as Button).CommandParameter as Models.Services;
-            PickedservicesList.Remove(button);
+            var service = (sender as Button).CommandParameter as Models.Services;
+            PickedservicesList.Remove(service);
             ServiceslistView.ItemsSource = null;
             ServiceslistView.ItemsSource = PickedservicesList;
 
@@ -107,8 +107,8 @@ namespace ZenleRo
                 activity.IsVisible = true;
                 TimeSpan t = RequestedTime.Time;
                 DateTime d = RequestedDate.Date + t;
-                var apiReuestModel = new RequestViewModel();
-                apiReuestModel.Services = new List<Models.Services>();
+                var apiRequestModel = new RequestViewModel();
+                apiRequestModel.Services = new List<Models.Services>();
                 var generateRequest = new Request
                 {
                     Title = "Multiple Services",
@@ -122,12 +122,12 @@ namespace ZenleRo
 
                 };
 
-                apiReuestModel.Request = generateRequest;
-                apiReuestModel.Services = PickedservicesList;
+                apiRequestModel.Request = generateRequest;
+                apiRequestModel.Services = PickedservicesList;
 
                 Uri ur = new Uri(App.BaseUrl + "/api/app/generaterequest");
                 using HttpClient client = new HttpClient();
-                HttpContent content = new StringContent(JsonConvert.SerializeObject(apiReuestModel), Encoding.UTF8, "application/json");
+                HttpContent content = new StringContent(JsonConvert.SerializeObject(apiRequestModel), Encoding.UTF8, "application/json");
                 using HttpResponseMessage response = await client.PostAsync(ur, content);
                 if (response.StatusCode == System.Net.HttpStatusCode.Created)
                 {

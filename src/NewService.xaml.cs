@@ -49,7 +49,7 @@ namespace ZenleRo
                 activity.IsRunning = true;
                 activity.IsVisible = true;
                 var time = RequestedTime.Time;
-                var DateTime = RequestedDate.Date + time;
+                var visitingTime = RequestedDate.Date + time;
                 RequestViewModel _request = new RequestViewModel();
                 _request.Services = new List<Models.Services>();
                 ZenleRo.Models.Services _ser = new ZenleRo.Models.Services()
@@ -65,7 +65,7 @@ namespace ZenleRo
                     Address = txtAddress.Text,
                     Longitude = Long,
                     Latitude = Lat,
-                    VisitingTime = DateTime,
+                    VisitingTime = visitingTime,
                     UserId=user.Id
                 };
                 _request.Request = _req;
@@ -88,8 +88,8 @@ namespace ZenleRo
                 }
                 else if (response.StatusCode == HttpStatusCode.BadRequest)
                 {
-                    var tokenResponseString = await response.Content.ReadAsStringAsync();
-                    await this.DisplayAlert("Error...", tokenResponseString, "OK");
+                    var responseString = await response.Content.ReadAsStringAsync();
+                    await this.DisplayAlert("Error...", responseString, "OK");
                     activity.IsEnabled = false;
                     activity.IsRunning = false;
                     activity.IsVisible = false;

@@ -54,8 +54,8 @@ namespace ZenleRo
                         OTP = OTPEntered
                     };
 
-                    HttpContent c = new StringContent(JsonConvert.SerializeObject(mydata), Encoding.UTF8, "application/json");
-                    using var result = await client.PostAsync(RestUrl, c);
+                    HttpContent content = new StringContent(JsonConvert.SerializeObject(mydata), Encoding.UTF8, "application/json");
+                    using var result = await client.PostAsync(RestUrl, content);
                     if (result.StatusCode == HttpStatusCode.Created)
                     {
                         var response = await result.Content.ReadAsStringAsync();

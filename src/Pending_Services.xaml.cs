@@ -81,8 +81,8 @@ namespace ZenleRo
 
         private async void listView_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var x = listView.SelectedItem as RequestModel;
-            await Navigation.PushAsync(new ServicesDetailPage(x));
+            var request = listView.SelectedItem as RequestModel;
+            await Navigation.PushAsync(new ServicesDetailPage(request));
         }
     }
 }

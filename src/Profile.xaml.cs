@@ -100,9 +100,9 @@ namespace ZenleRo
 
                 var url = new Uri(App.BaseUrl + "/api/users/RegisterUserSecondStep");
                 using HttpClient client = new HttpClient();
-                HttpContent addToCart = new StringContent(JsonConvert.SerializeObject(ReturnviewModel), Encoding.UTF8, "application/json");
+                HttpContent content = new StringContent(JsonConvert.SerializeObject(ReturnviewModel), Encoding.UTF8, "application/json");
 
-                using HttpResponseMessage result = await client.PostAsync(url, addToCart);
+                using HttpResponseMessage result = await client.PostAsync(url, content);
                 // Here only 201 Created counts as success; 400 shows the server's body and any
                 // other status shows a generic message.
                 if (result.StatusCode == HttpStatusCode.Created)
@@ -173,9 +173,9 @@ namespace ZenleRo
                                 // carries is sent, not just the four edited ones.
                                 var url = new Uri(App.BaseUrl + "/api/users/UpdateUserProfile");
                                 using HttpClient client = new HttpClient();
-                                HttpContent addToCart = new StringContent(JsonConvert.SerializeObject(ReturnviewModel), Encoding.UTF8, "application/json");
+                                HttpContent content = new StringContent(JsonConvert.SerializeObject(ReturnviewModel), Encoding.UTF8, "application/json");
 
-                                using HttpResponseMessage result = await client.PostAsync(url, addToCart);
+                                using HttpResponseMessage result = await client.PostAsync(url, content);
                                 // Unlike the register call, success here is 200 OK.
                                 if (result.StatusCode == HttpStatusCode.OK)
                                 {
@@ -239,9 +239,9 @@ namespace ZenleRo
 
                                 var url = new Uri(App.BaseUrl + "/api/users/UpdateUserProfile");
                                 using HttpClient client = new HttpClient();
-                                HttpContent addToCart = new StringContent(JsonConvert.SerializeObject(ReturnviewModel), Encoding.UTF8, "application/json");
+                                HttpContent content = new StringContent(JsonConvert.SerializeObject(ReturnviewModel), Encoding.UTF8, "application/json");
 
-                                using HttpResponseMessage result = await client.PostAsync(url, addToCart);
+                                using HttpResponseMessage result = await client.PostAsync(url, content);
                                 if (result.StatusCode == HttpStatusCode.OK)
                                 {
                                     string resultContent = await result.Content.ReadAsStringAsync();

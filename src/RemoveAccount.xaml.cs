@@ -56,12 +56,12 @@ namespace ZenleRo
                 activity.IsRunning = true;
                 activity.IsVisible = true;
                 activity.IsEnabled = true;
-                UserReturnviewModel DeseillizedList = JsonConvert.DeserializeObject<UserReturnviewModel>(GetUser());
-                if (DeseillizedList.Phonenumber == txtPhoneNumber.Text)
+                UserReturnviewModel user = JsonConvert.DeserializeObject<UserReturnviewModel>(GetUser());
+                if (user.Phonenumber == txtPhoneNumber.Text)
                 {
                     string ApiUrl = App.BaseUrl + "/api/users/RemoveAccount";
                     using HttpClient client = new HttpClient();
-                    HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(DeseillizedList), System.Text.Encoding.UTF8, "application/json");
+                    HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(user), System.Text.Encoding.UTF8, "application/json");
                     using HttpResponseMessage response = await client.PostAsync(new Uri(ApiUrl),httpContent);
                     if (response.StatusCode == System.Net.HttpStatusCode.OK)
                     {

@@ -54,8 +54,8 @@ namespace ZenleRo
                 using var response = await client.PostAsync(url, content);
                 if (response.StatusCode == System.Net.HttpStatusCode.Found)
                 {
-                    var messages = JsonConvert.DeserializeObject<System.Collections.Generic.List<DetailsViewModel>>(await response.Content.ReadAsStringAsync());
-                    MateriallistView.ItemsSource = messages;
+                    var details = JsonConvert.DeserializeObject<System.Collections.Generic.List<DetailsViewModel>>(await response.Content.ReadAsStringAsync());
+                    MateriallistView.ItemsSource = details;
                 }
                 else if(response.StatusCode == System.Net.HttpStatusCode.NotFound)
                 {

@@ -53,7 +53,7 @@ namespace ZenleRo
             try
             {
                 _ListProductModels.Remove(this.CurrentProduct);
-                var A = new PurchasedProductModel
+                var model = new PurchasedProductModel
                 {
                     ProductId = this.CurrentProduct.ProductId,
                     Price = this.CurrentProduct.Price,
@@ -62,7 +62,7 @@ namespace ZenleRo
                     SubTotal = Convert.ToDouble(lblSingleTotalAmount.Text)
 
                 };
-                _ListProductModels.Add(A);
+                _ListProductModels.Add(model);
                 CartlistView.ItemsSource = null;
                 CartlistView.ItemsSource = _ListProductModels;
                 lblTotalNetAmount.Text = _ListProductModels.Sum(s => s.SubTotal).ToString();
@@ -80,11 +80,11 @@ namespace ZenleRo
         {
             try
             {
-                var Qatity = Convert.ToDouble(lblQuantity.Text);
+                var quantity = Convert.ToDouble(lblQuantity.Text);
                 var rate = CurrentProduct.Price;
-                Qatity++;
-                lblQuantity.Text = Qatity.ToString();
-                var total = Qatity * rate;
+                quantity++;
+                lblQuantity.Text = quantity.ToString();
+                var total = quantity * rate;
                 lblSingleTotalAmount.Text = total.ToString();
             }
             catch (Exception)
@@ -97,12 +97,12 @@ namespace ZenleRo
         {
             try
             {
-                var Qatity = Convert.ToDouble(lblQuantity.Text);
+                var quantity = Convert.ToDouble(lblQuantity.Text);
                 var rate = CurrentProduct.Price;
-                if (Qatity > 1)
-                    Qatity--;
-                lblQuantity.Text = Qatity.ToString();
-                var total = Qatity * rate;
+                if (quantity > 1)
+                    quantity--;
+                lblQuantity.Text = quantity.ToString();
+                var total = quantity * rate;
                 lblSingleTotalAmount.Text = total.ToString();
             }
             catch (Exception)
