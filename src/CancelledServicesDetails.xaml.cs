@@ -32,9 +32,8 @@ namespace ZenleRo
         }
         private string GetUserID()
         {
-            var signed = JsonConvert.DeserializeObject<UserReturnviewModel>(GetUser("User"));
-            string id = signed.Id;
-            return id;
+            var user = JsonConvert.DeserializeObject<UserReturnviewModel>(GetUser("User"));
+            return user.Id;
         }
         private async void GetRequestDetails()
         {

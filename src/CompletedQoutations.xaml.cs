@@ -26,8 +26,7 @@ namespace ZenleRo
         
         public string GetUser(string key)
         {
-            var objects = Preferences.Get(key, "");
-            return objects;
+            return Preferences.Get(key, "");
         }
         private string GetUserID()
         {
@@ -65,15 +64,15 @@ namespace ZenleRo
                 if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
                 {
                     var result = await response.Content.ReadAsStringAsync();
-                    await DisplayAlert("Not Found...", $"There are no Completed Qoutations", "OK");
+                    await DisplayAlert("Not Found...", "There are no Completed Qoutations", "OK");
                 }
                 else
-                    await DisplayAlert("Error...", $"{response.StatusCode}", "OK");
+                    await DisplayAlert("Error...", response.StatusCode.ToString(), "OK");
 
             }
             catch (Exception ex)
             {
-                await DisplayAlert("Error...!", "" + ex.Message, "OK");
+                await DisplayAlert("Error...!", ex.Message, "OK");
             }
         }
         private async void IListView_ItemTapped(object sender, ItemTappedEventArgs e)

@@ -33,8 +33,7 @@ namespace ZenleRo
         {
             string userJson = GetUser("User");
             var userData = JsonConvert.DeserializeObject<UserReturnviewModel>(userJson);
-            var userID = userData.Id;
-            return userID;
+            return userData.Id;
         }
 
 

@@ -41,10 +41,8 @@ namespace ZenleRo
 		}
 		private string GetUserID()
 		{
-			string _User = GetUser("User");
-			UserReturnviewModel Details = JsonConvert.DeserializeObject<UserReturnviewModel>(_User);
-			string UserId = Details.Id;
-			return UserId;
+			UserReturnviewModel user = JsonConvert.DeserializeObject<UserReturnviewModel>(GetUser("User"));
+			return user.Id;
 
 		}
 

@@ -27,15 +27,14 @@ namespace ZenleRo
         }
         private string GetUserID()
         {
-            UserReturnviewModel SerializeObj = new UserReturnviewModel();
-            SerializeObj = JsonConvert.DeserializeObject<UserReturnviewModel>(GetUser("User"));
-            return SerializeObj.Id;
+            UserReturnviewModel user = JsonConvert.DeserializeObject<UserReturnviewModel>(GetUser("User"));
+            return user.Id;
         }
         async void GetMyPurchases()
         {
             try
             {
-                string URL = App.BaseUrl + "/api/app/GetPurchaseDetails?UserId=" + GetUserID().ToString();
+                string URL = App.BaseUrl + "/api/app/GetPurchaseDetails?UserId=" + GetUserID();
                 Uri uri = new Uri(URL);
 
                 using HttpClient newClient = new HttpClient();

@@ -108,8 +108,7 @@ namespace ZenleRo
                 if (result.StatusCode == HttpStatusCode.Created)
                 {
                     string resultContent = await result.Content.ReadAsStringAsync();
-                    UserReturnviewModel objUserReturnviewModel = new UserReturnviewModel();
-                    objUserReturnviewModel = JsonConvert.DeserializeObject<UserReturnviewModel>(resultContent);
+                    UserReturnviewModel objUserReturnviewModel = JsonConvert.DeserializeObject<UserReturnviewModel>(resultContent);
                     // The raw response is stored rather than a re-serialized object, so the saved
                     // JSON matches exactly what the server sent.
                     AddValue("User", resultContent);

@@ -125,8 +125,7 @@ namespace ZenleRo
 
         public string GetUser(string key)
         {
-            var User = Preferences.Get(key, "");
-            return User;
+            return Preferences.Get(key, "");
         }
 
         private string GetUserID()
