@@ -25,7 +25,7 @@ namespace ZenleRo
             lblPurchaseStatus.Text = _purchase.Status.ToString();
             lblShippingCharges.Text = _purchase.ShippingAmount.ToString();
             // Total is recomputed here rather than read from the purchase, e.g. 1000 + 250 shows
-            // 1000.
+            // 1250.
             lblTotalAmount.Text = Convert.ToString(_purchase.PurchaseAmount + _purchase.ShippingAmount);
             // Assigning ItemsSource in code replaces the purchaseDetailsList binding declared in
             // the XAML.
