@@ -12,7 +12,7 @@ using ZenleRo.Server;
 
 namespace ZenleRo.Tests
 {
-    /// <summary>The server stand-in's rules that the jobs rest on, called as the app calls them.</summary>
+    /// <summary>The server stand-in's rules that the app rests on, called as the app calls them.</summary>
     public sealed class BackendTests : IDisposable
     {
         readonly StoreData data = TestData.Catalogue(TestData.Ann());
