@@ -14,7 +14,7 @@ namespace ZenleRo
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AcceptedQoutations : ContentPage
     {
-        List<Qoutation> lstQooutations = new List<Qoutation>();
+        List<Qoutation> lstQoutations = new List<Qoutation>();
 
        
         private List<QoutationsSummaryViewModel>ListViewQoutation = new List<QoutationsSummaryViewModel>();
@@ -56,10 +56,10 @@ namespace ZenleRo
 
                     foreach (var item in ListViewQoutation)
                     {
-                        lstQooutations.Add(item.Qoutation);
+                        lstQoutations.Add(item.Qoutation);
                     }
 
-                    listView.ItemsSource = lstQooutations;
+                    listView.ItemsSource = lstQoutations;
                 }
                 else
                 {

@@ -88,7 +88,7 @@ namespace ZenleRo
                 await DisplayAlert("Error...!", e.Message, "OK");
             }
         }
-        private async void btnReect_Clicked(object sender, EventArgs e)
+        private async void btnReject_Clicked(object sender, EventArgs e)
         {
             try
             {

@@ -13,7 +13,7 @@ namespace ZenleRo
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CancelledQoutations : ContentPage
     {
-        List<Qoutation> lstQooutations = new List<Qoutation>();
+        List<Qoutation> lstQoutations = new List<Qoutation>();
         List<QoutationsSummaryViewModel> ListViewQoutation = new List<QoutationsSummaryViewModel>();
         public CancelledQoutations()
         {
@@ -50,9 +50,9 @@ namespace ZenleRo
                     ListViewQoutation = JsonConvert.DeserializeObject<List<QoutationsSummaryViewModel>>(await response.Content.ReadAsStringAsync());
                     foreach(var item in ListViewQoutation)
                     {
-                        lstQooutations.Add(item.Qoutation);
+                        lstQoutations.Add(item.Qoutation);
                     }
-                    listView.ItemsSource = lstQooutations;
+                    listView.ItemsSource = lstQoutations;
                 }
                 else if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
                 {

@@ -36,7 +36,7 @@ namespace ZenleRo
                 activity.IsEnabled = true;
                 activity.IsVisible = true;
                 activity.IsRunning = true;
-                List<RequestModel> lisrecords = new List<RequestModel>();
+                List<RequestModel> lstRecords = new List<RequestModel>();
                 var request = new GetRequestViewModel { UserId = GetUserID(), Status = RequestStatus.Canceled };
 
 
@@ -47,8 +47,8 @@ namespace ZenleRo
                 using var response = await client.PostAsync(uri, contentPost);
                 if (response.StatusCode == HttpStatusCode.Found)
                 {
-                    lisrecords = JsonConvert.DeserializeObject<List<RequestModel>>(await response.Content.ReadAsStringAsync());
-                    listView.ItemsSource = lisrecords;
+                    lstRecords = JsonConvert.DeserializeObject<List<RequestModel>>(await response.Content.ReadAsStringAsync());
+                    listView.ItemsSource = lstRecords;
                     activity.IsEnabled = false;
                     activity.IsVisible = false;
                     activity.IsRunning = false;

@@ -15,7 +15,7 @@ namespace ZenleRo
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CompletedQoutations : ContentPage
     {
-        List<Qoutation> lstQooutations = new List<Qoutation>();
+        List<Qoutation> lstQoutations = new List<Qoutation>();
         List<QoutationsSummaryViewModel> ListViewQoutation = new List<QoutationsSummaryViewModel>();
         public CompletedQoutations()
         {
@@ -56,9 +56,9 @@ namespace ZenleRo
                     ListViewQoutation = JsonConvert.DeserializeObject<List<QoutationsSummaryViewModel>>(result);
                     foreach (var q in ListViewQoutation)
                     {
-                        lstQooutations.Add(q.Qoutation);
+                        lstQoutations.Add(q.Qoutation);
                     }
-                    listView.ItemsSource = lstQooutations;
+                    listView.ItemsSource = lstQoutations;
                 }
                 else
                 if (response.StatusCode == System.Net.HttpStatusCode.NotFound)

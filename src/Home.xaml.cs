@@ -100,7 +100,7 @@ namespace ZenleRo
                 await DisplayAlert("Error", ex.Message, "OK");
             }
         }
-        private async void btnSendMutiple_Clicked(object sender, EventArgs e)
+        private async void btnSendMultiple_Clicked(object sender, EventArgs e)
         {
             await Navigation.PushAsync(new MultipleNewServices());
         }

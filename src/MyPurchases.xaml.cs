@@ -44,12 +44,12 @@ namespace ZenleRo
                 {
                     string result = await response.Content.ReadAsStringAsync();
                     lstPurchases = JsonConvert.DeserializeObject<List<PurchaseDetailsViewModel>>(result);
-                    List<Purchase> lstPurchse = new List<Purchase>();
+                    List<Purchase> purchases = new List<Purchase>();
                     foreach (var item in lstPurchases)
                     {
-                        lstPurchse.Add(item.Purchase);
+                        purchases.Add(item.Purchase);
                     }
-                    listView.ItemsSource = lstPurchse;
+                    listView.ItemsSource = purchases;
                 }
                 else if (response.StatusCode == HttpStatusCode.NotFound)
                 {
@@ -67,7 +67,7 @@ namespace ZenleRo
                 await DisplayAlert("Error...!", ex.Message, "OK");
             }
         }
-        async void btnDEtails_Clicked(object sender, EventArgs e)
+        async void btnDetails_Clicked(object sender, EventArgs e)
         {
         }
 

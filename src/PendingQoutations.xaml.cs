@@ -15,7 +15,7 @@ namespace ZenleRo
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PendingQoutations : ContentPage
     {
-        private List<Qoutation> lstQooutations = new List<Qoutation>();
+        private List<Qoutation> lstQoutations = new List<Qoutation>();
         List<QoutationsSummaryViewModel> ListViewQoutation = new List<QoutationsSummaryViewModel>();
         public PendingQoutations()
         {
@@ -49,9 +49,9 @@ namespace ZenleRo
                     ListViewQoutation = JsonConvert.DeserializeObject<List<QoutationsSummaryViewModel>>(await response.Content.ReadAsStringAsync());
                     foreach (var viewModel in ListViewQoutation)
                     {
-                        lstQooutations.Add(viewModel.Qoutation);
+                        lstQoutations.Add(viewModel.Qoutation);
                     }
-                    listView.ItemsSource = lstQooutations;
+                    listView.ItemsSource = lstQoutations;
                     
                 }
 

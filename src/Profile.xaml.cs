@@ -79,7 +79,7 @@ namespace ZenleRo
         /// Both constructors route the button here: "Save" (a new user from sign-up) finishes the
         /// registration, "Update" (the stored user) updates the profile.
         /// </summary>
-        public void btnSavePrOfile_Clicked(object sender,EventArgs e)
+        public void btnSaveProfile_Clicked(object sender,EventArgs e)
         {
             if (btnSendMsg.Text == "Update")
                 UpdateProfile();

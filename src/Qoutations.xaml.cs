@@ -30,7 +30,7 @@ namespace ZenleRo
             await Navigation.PushAsync(new InProcessQoutations());
         }
 
-        async void btnComleted_Clicked(object sender, EventArgs e)
+        async void btnCompleted_Clicked(object sender, EventArgs e)
         {
             await Navigation.PushAsync(new CompletedQoutations());
 

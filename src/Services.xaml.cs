@@ -31,7 +31,7 @@ namespace ZenleRo
 
         }
 
-        async void btnComleted_Clicked(System.Object sender, System.EventArgs e)
+        async void btnCompleted_Clicked(System.Object sender, System.EventArgs e)
         {
             await Navigation.PushAsync(new CompletedServices());
 

@@ -17,7 +17,7 @@ namespace ZenleRo.Tests
         [InlineData(QoutationStatus.Accepted, "btnAccepted", typeof(AcceptedQoutationDetails), "Reject", QoutationStatus.Rejected, "ALERT Cancelled")]
         [InlineData(QoutationStatus.InProcess, "btnInProcess", typeof(InProcessQoutationDetails), "Complete", QoutationStatus.Completed, "ALERT Completed")]
         [InlineData(QoutationStatus.InProcess, "btnInProcess", typeof(InProcessQoutationDetails), "Report an Issue", QoutationStatus.Disputed, "ALERT Issue Reported")]
-        [InlineData(QoutationStatus.Completed, "btnComleted", typeof(CompletedQoutationDetails), "Report an Issue", QoutationStatus.Disputed, "ALERT Issue Reported")]
+        [InlineData(QoutationStatus.Completed, "btnCompleted", typeof(CompletedQoutationDetails), "Report an Issue", QoutationStatus.Disputed, "ALERT Issue Reported")]
         [InlineData(QoutationStatus.Rejected, "btnCancelled", typeof(CancelledQoutationDetails), "Re Qoute", QoutationStatus.Reqoutation, "ALERT Reqoute")]
         public void QuotationListOpensTheDetailsWhoseActionChangesTheStatus(QoutationStatus status, string tile, System.Type detailPage, string action, QoutationStatus after, string alert)
         {
@@ -43,7 +43,7 @@ namespace ZenleRo.Tests
         }
 
         [Theory]
-        [InlineData("btnComleted", "There are no Completed Qoutations")]
+        [InlineData("btnCompleted", "There are no Completed Qoutations")]
         [InlineData("btnCancelled", "There are no Cancelled Qoutations")]
         [InlineData("btnInProcess", "There are no In-Process Qoutations")]
         public void AnEmptyQuotationListSaysWhichListIsEmpty(string tile, string message)

@@ -33,7 +33,7 @@ namespace ZenleRo.Tests
         [InlineData(RequestStatus.Pendding, "btnPending", typeof(ServicesDetailPage), "Accept", RequestStatus.Accepted, "ALERT Accepted", "DIAL +15550100000")]
         [InlineData(RequestStatus.Accepted, "btnAccepted", typeof(AcceptedServicesDetails), "Reject", RequestStatus.Canceled, "ALERT Cancelled", "DIAL +920000000000")]
         [InlineData(RequestStatus.InProgress, "btnInProcess", typeof(In_Process_ServicesDetails), "Report an Issue", RequestStatus.Disputed, "ALERT Issue Reported", "DIAL +925550100100")]
-        [InlineData(RequestStatus.Completed, "btnComleted", typeof(CompletedServicesDetails), "Report an Issue", RequestStatus.Disputed, "ALERT Issue Reported", "DIAL +920000000000")]
+        [InlineData(RequestStatus.Completed, "btnCompleted", typeof(CompletedServicesDetails), "Report an Issue", RequestStatus.Disputed, "ALERT Issue Reported", "DIAL +920000000000")]
         [InlineData(RequestStatus.Canceled, "btnCancelled", typeof(CancelledServicesDetails), "Request Again", RequestStatus.Initiated, "ALERT Requested", "DIAL +10005550100")]
         public void StatusListOpensTheDetailsWhoseActionChangesTheStatus(RequestStatus status, string tile, System.Type detailPage, string action, RequestStatus after, string alert, string dial)
         {
