@@ -34,7 +34,7 @@ namespace ZenleRo
                 activity.IsEnabled = true;
                 activity.IsVisible = true;
                 activity.IsRunning = true;
-                string OTPEntered = lbl1.Text + lbl2.Text + lbl3.Text + lbl4.Text + lbl5.Text + lbl6.Text;
+                string OTPEntered = txtDigit1.Text + txtDigit2.Text + txtDigit3.Text + txtDigit4.Text + txtDigit5.Text + txtDigit6.Text;
                 if(OTP == OTPEntered)
                 {
                     OneSignal.Current.IdsAvailable(
@@ -98,49 +98,49 @@ namespace ZenleRo
             }
         }
 
-        void lbl1_TextChanged(System.Object sender, Xamarin.Forms.TextChangedEventArgs e)
+        void txtDigit1_TextChanged(System.Object sender, Xamarin.Forms.TextChangedEventArgs e)
         {
-            if (lbl1.Text.Length == 1)
+            if (txtDigit1.Text.Length == 1)
             {
-                lbl2.Focus();
+                txtDigit2.Focus();
             }
         }
 
-        void lbl2_TextChanged(System.Object sender, Xamarin.Forms.TextChangedEventArgs e)
+        void txtDigit2_TextChanged(System.Object sender, Xamarin.Forms.TextChangedEventArgs e)
         {
-            if (lbl2.Text.Length == 1)
+            if (txtDigit2.Text.Length == 1)
             {
-                lbl3.Focus();
+                txtDigit3.Focus();
             }
         }
 
-        void lbl3_TextChanged(System.Object sender, Xamarin.Forms.TextChangedEventArgs e)
+        void txtDigit3_TextChanged(System.Object sender, Xamarin.Forms.TextChangedEventArgs e)
         {
-            if (lbl3.Text.Length == 1)
+            if (txtDigit3.Text.Length == 1)
             {
-                lbl4.Focus();
+                txtDigit4.Focus();
             }
         }
 
-        void lbl4_TextChanged(System.Object sender, Xamarin.Forms.TextChangedEventArgs e)
+        void txtDigit4_TextChanged(System.Object sender, Xamarin.Forms.TextChangedEventArgs e)
         {
-            if (lbl4.Text.Length == 1)
+            if (txtDigit4.Text.Length == 1)
             {
-                lbl5.Focus();
+                txtDigit5.Focus();
             }
         }
 
-        void lbl5_TextChanged(System.Object sender, Xamarin.Forms.TextChangedEventArgs e)
+        void txtDigit5_TextChanged(System.Object sender, Xamarin.Forms.TextChangedEventArgs e)
         {
-            if (lbl5.Text.Length == 1)
+            if (txtDigit5.Text.Length == 1)
             {
-                lbl6.Focus();
+                txtDigit6.Focus();
             }
         }
 
-        void lbl6_TextChanged(System.Object sender, Xamarin.Forms.TextChangedEventArgs e)
+        void txtDigit6_TextChanged(System.Object sender, Xamarin.Forms.TextChangedEventArgs e)
         {
-            if (lbl6.Text.Length == 1)
+            if (txtDigit6.Text.Length == 1)
             {
                 btnVerify.Focus();
             }

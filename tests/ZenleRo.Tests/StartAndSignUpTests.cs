@@ -44,7 +44,7 @@ namespace ZenleRo.Tests
             return Assert.IsType<OTP_Verification>(session.Top).OTP;
         }
 
-        static string[] TypeCode(string code) => Enumerable.Range(0, 6).Select(i => $"set lbl{i + 1} {code[i]}").ToArray();
+        static string[] TypeCode(string code) => Enumerable.Range(0, 6).Select(i => $"set txtDigit{i + 1} {code[i]}").ToArray();
 
         [Fact]
         public void SignUpRegistersTheUserAndOpensTheMenu()
