@@ -50,14 +50,14 @@ namespace ZenleRo
                 activity.IsVisible = true;
                 var time = RequestedTime.Time;
                 var visitingTime = RequestedDate.Date + time;
-                RequestViewModel _request = new RequestViewModel();
-                _request.Services = new List<Models.Services>();
-                ZenleRo.Models.Services _ser = new ZenleRo.Models.Services()
+                RequestViewModel requestViewModel = new RequestViewModel();
+                requestViewModel.Services = new List<Models.Services>();
+                ZenleRo.Models.Services service = new ZenleRo.Models.Services()
                 {
                     Id = services.Id,
                     Name = services.Name,
                 };
-                Models.Request _req = new Models.Request()
+                Models.Request request = new Models.Request()
                 {
                     Title = services.Name,
                     RequestStatus=RequestStatus.Initiated,
@@ -68,14 +68,14 @@ namespace ZenleRo
                     VisitingTime = visitingTime,
                     UserId=user.Id
                 };
-                _request.Request = _req;
-                _request.Services.Add(_ser);
+                requestViewModel.Request = request;
+                requestViewModel.Services.Add(service);
 
                 
                 var uri = new Uri(App.BaseUrl + "/api/app/generaterequest");
 
                 using var client = new System.Net.Http.HttpClient();
-                var content = new System.Net.Http.StringContent(JsonConvert.SerializeObject(_request), System.Text.Encoding.UTF8, "application/json");
+                var content = new System.Net.Http.StringContent(JsonConvert.SerializeObject(requestViewModel), System.Text.Encoding.UTF8, "application/json");
 
                 using var response = await client.PostAsync(uri, content);
                 if (response.StatusCode == HttpStatusCode.Created)
